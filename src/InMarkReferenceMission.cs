@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class InMarkReferenceMission : MonoBehaviour
+{
+    public int[] PossibleMissionIds;
+}

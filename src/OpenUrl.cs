@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class OpenUrl : MonoBehaviour
+{
+
+    public string link;
+
+    public void OpenLink()
+    {
+        Application.OpenURL(link);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PauseButton : MonoBehaviour {
+    public void Click()
+    {
+        Messenger.Broadcast("PAUSE_CLICKED", MessengerMode.DONT_REQUIRE_LISTENER);
+    }
+}

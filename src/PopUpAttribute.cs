@@ -1,0 +1,11 @@
+/*
+ * Inspector attribute holding the option strings given to its constructor.
+ */
+using UnityEngine;
+public class PopUpAttribute : PropertyAttribute {
+    public string[] items;
+
+    public PopUpAttribute (params string[] args) {
+        this.items = args;
+    }
+}

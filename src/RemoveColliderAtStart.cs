@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RemoveColliderAtStart : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+        Destroy(GetComponent<Collider>());
+	}
+}

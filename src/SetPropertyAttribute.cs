@@ -1,0 +1,13 @@
+/*
+ * Inspector attribute naming a property, plus a settable dirty flag.
+ */
+using UnityEngine;
+
+public class SetPropertyAttribute : PropertyAttribute {
+    public SetPropertyAttribute (string name) {
+        Name = name;
+    }
+
+    public string Name { get; private set; }
+    public bool IsDirty { get; set; }
+}

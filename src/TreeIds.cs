@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TreeIds : MonoBehaviour {
+
+    public int Id;
+}
