@@ -129,7 +129,7 @@ public class DataManager : MonoBehaviour, IManager
         // Debug builds start with 40 levels unlocked, and release builds start with 1.
         maxLevel = Debug.isDebugBuild ? 40 : 1;
         carBought = new[] { true, false, false, false, false };
-        steeringType = "Arrow";
+        steeringType = "Arrows";
     }
 
     [ContextMenu("Clear prefs")]

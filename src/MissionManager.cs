@@ -45,6 +45,11 @@ public class MissionManager : MonoBehaviour, IManager
 
     public void Initialize()
     {
+        if (useNewMissionManager)
+        {
+            GetComponent<NewMissionManager>().Initialize();
+            return;
+        }
         Subscribe();
         LoadCurrentMission();
         SetMission();
@@ -84,6 +89,8 @@ public class MissionManager : MonoBehaviour, IManager
         }
 
         thisMission = thisMultiMission.multiMission[missionIndex];
+        bonusMission = GetComponent<BonusMissionController>();
+        bonusMission.ActiveBonusMission();
         Managers.Game.ShowAdvertisement();
     }
 
@@ -200,6 +207,8 @@ public class MissionManager : MonoBehaviour, IManager
         {
            Managers.Data.IncreaseMaxLevel();
         }
+        Managers.Data.cash += Managers.Data.curReward;
+        Managers.Data.Save();
         Managers.Game.ShowAdvertisement();
 
     }

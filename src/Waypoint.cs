@@ -1,0 +1,8 @@
+/*
+ * Marks a point of a route.
+ */
+using UnityEngine;
+
+public class Waypoint : MonoBehaviour
+{
+}
