@@ -72,6 +72,15 @@ namespace UnityEngine
                         Activated(go);
         }
 
+        // Takes an object out of the scene as a prefab: never woken or updated, only instantiated.
+        public static GameObject MakePrefab(GameObject go)
+        {
+            go.asset = true;
+            foreach (var t in go.GetComponentsInChildren<Transform>(true))
+                objects.Remove(t.gameObject);
+            return go;
+        }
+
         // Destroys every object and sets time and input back, for a fresh start.
         public static void Reset()
         {
