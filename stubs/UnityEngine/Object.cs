@@ -18,7 +18,8 @@ namespace UnityEngine
         static int nextId;
         readonly int id = ++nextId;
         internal bool destroyed;
-        public string name { get; set; }
+        string objectName;
+        public virtual string name { get { return objectName; } set { objectName = value; } }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return id; }
@@ -295,6 +296,7 @@ namespace UnityEngine
             return copy;
         }
         public GameObject gameObject { get { return go; } internal set { go = value; } }
+        public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public Transform transform { get { return go.transform; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
 
