@@ -18,7 +18,7 @@ public class BonusMissionController : MonoBehaviour {
 	public void ActiveBonusMission()
     {
 		Informer.SetActive(false);
-		bonusText = Informer.GetComponentInChildren<Text>();
+		bonusText = Informer.GetComponentInChildren<Text>(true);
 		Data = FindObjectOfType<DataManager>();
 
 		switch (Data.bonusTaskType)

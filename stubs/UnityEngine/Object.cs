@@ -276,9 +276,9 @@ namespace UnityEngine
                 Engine.Deactivating(this);
             foreach (var c in components.ToArray())
                 Engine.Destroying(c);
-            transform.SetParent(null);
             foreach (var c in components)
                 c.destroyed = true;
+            transform.SetParent(null);
             destroyed = true;
             Engine.Unregister(this);
         }
