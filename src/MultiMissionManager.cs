@@ -184,8 +184,8 @@ public class MultiMissionManager : MonoBehaviour {
     /// <summary>
     /// Adds param to the step's progress and refreshes the label. With a special mission, ps is the
     /// task count, and the label shows the task number when the task's progressToFinish reaches ps,
-    /// otherwise raw progress. Without one, ps equals progressToFinish, so the label shows
-    /// missionIndex + 1.
+    /// otherwise raw progress. Without one, the mission is a single step, so ps is 1 and the label
+    /// shows missionIndex + 1.
     /// </summary>
     public void ChangeMissionProgress (int param) {
         var cur = curProggess;
@@ -197,7 +197,7 @@ public class MultiMissionManager : MonoBehaviour {
             if(Debug.isDebugBuild)
                 Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + ps + "\n" + "Progress: " + currentProgress + "/" + thisSpecialMission.progressToFinish);
         } else {
-            ps = thisMission.progressToFinish;
+            ps = 1;
             curProggess = thisMission.progressToFinish >= ps ? missionIndex + 1 : currentProgress;
             if (Debug.isDebugBuild)
                 Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + ps + "\n" + "Progress: " + currentProgress + "/" + thisMission.progressToFinish);

@@ -170,7 +170,7 @@ public class NMultiMission : MonoBehaviour {
     }
     /// <summary>
     /// Null unless there are at least two bases. It uses base 1's finishPoint list, taking idPoint
-    /// when it is below that base's startPoint count and index 0 otherwise. With no finish points,
+    /// when it is below that base's finishPoint count and index 0 otherwise. With no finish points,
     /// or a null first one, it returns the base transform.
     /// </summary>
     public Transform positionFinish {
@@ -183,7 +183,7 @@ public class NMultiMission : MonoBehaviour {
             Bases sB = currentMission.bases[1];
             int num = 0;
 
-            if (sB.basePoint.startPoint.Length > sB.idPoint)
+            if (sB.basePoint.finishPoint.Length > sB.idPoint)
                 num = sB.idPoint;
             if (sB.basePoint.finishPoint.Length == 0 ||
                 (sB.basePoint.finishPoint.Length > 0 && sB.basePoint.finishPoint[0] == null))

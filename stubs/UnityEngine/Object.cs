@@ -109,11 +109,13 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            transform = new Transform();
+            // As in Unity, a RectTransform among the components takes the place of the Transform.
+            transform = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
             Attach(transform);
             Engine.Register(this);
             foreach (var t in components)
-                AddComponent(t);
+                if (t != typeof(RectTransform))
+                    AddComponent(t);
         }
         internal GameObject(string name, Transform t)
         {
