@@ -119,9 +119,9 @@ namespace UnityEngine
             {
                 // Rows of the rotation matrix, read back in Unity's order (Z, then X, then Y).
                 float sx = 2f * (w * x - y * z);
-                float ax = Mathf.Abs(sx) >= 0.99999f ? Mathf.Sign(sx) * 90f : Mathf.Asin(sx) * Mathf.Rad2Deg;
+                float ax = Mathf.Abs(sx) >= 0.9999999f ? Mathf.Sign(sx) * 90f : Mathf.Asin(sx) * Mathf.Rad2Deg;
                 float ay, az;
-                if (Mathf.Abs(sx) < 0.99999f)
+                if (Mathf.Abs(sx) < 0.9999999f)
                 {
                     ay = Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
                     az = Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
@@ -140,7 +140,7 @@ namespace UnityEngine
             a %= 360f;
             if (a < 0f)
                 a += 360f;
-            return a >= 359.9999f ? 0f : a;
+            return a >= 359.999f ? 0f : a;
         }
 
         public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
