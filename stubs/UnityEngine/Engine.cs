@@ -33,15 +33,13 @@ namespace UnityEngine
             builders[name] = build;
         }
 
-        internal static string SceneName(int index) { return sceneOrder[index]; }
-        internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
         internal static void RequestLoad(string name) { pendingLoad = name; }
 
         // Loads a scene at once: destroys the old one and builds the new one.
         public static void LoadScene(string name)
         {
             pendingLoad = null;
-            foreach (var go in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray())
+            foreach (var go in objects.Where(g => g.transform.parent == null).ToArray())
                 go.DestroyNow();
             destroys.Clear();
             DG.Tweening.DOTween.Clear();
@@ -98,7 +96,6 @@ namespace UnityEngine
             Array.Clear(Input.mouseButtons, 0, Input.mouseButtons.Length);
             Input.touches.Clear();
             Input.axes.Clear();
-            Input.keys.Clear();
             exceptions.Clear();
             Application.isPlaying = true;
         }

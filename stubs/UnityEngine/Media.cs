@@ -11,7 +11,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
         public Vector3 GetPosition(int index) { return points[index]; }
         public void SetPosition(int index, Vector3 position)
         {
@@ -108,7 +107,6 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get; }
-        public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data); } }
 
         // A new texture on each read, as in Unity; data that is not a PNG gives Unity's 8 x 8 one.

@@ -356,15 +356,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(Names(), layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Names()[layer] : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-                if (NameToLayer(n) >= 0)
-                    mask |= 1 << NameToLayer(n);
-            return mask;
-        }
 
         // The "layers:" list of TagManager.asset, one "- name" line per layer from 0; unnamed
         // layers are blank. Unity's built-in layers stand when the file is missing.

@@ -18,13 +18,7 @@ namespace UnityEngine
             }
         }
         public static Camera current { get; internal set; }
-        public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
         public float depth { get; set; }
     }
 
@@ -103,7 +97,6 @@ namespace UnityEngine
         bool instanced;
         bool isEnabled = true;
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
-        public bool isVisible { get { return isEnabled && gameObject.activeInHierarchy; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
         public Material sharedMaterial
@@ -111,7 +104,6 @@ namespace UnityEngine
             get { return shared.Length > 0 ? shared[0] : null; }
             set { shared = new[] { value }; instanced = false; }
         }
-        public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instanced = false; } }
 
         // As in Unity, reading material gives this renderer its own copy.
         public Material material

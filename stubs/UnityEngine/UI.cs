@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (var call in calls.ToArray()) call(); }
         internal T CopyTo<T>(T copy) where T : UnityEvent { copy.calls.AddRange(calls); return copy; }
     }
