@@ -222,9 +222,10 @@ public class SmallBehaviourTests : GameTest
         cam.tag = "MainCamera";
         var tile = Scenes.Make<WaterTile>("Tile", water.transform);
         tile.gameObject.AddComponent<MeshRenderer>();
-        Engine.Frame();
+        Engine.Run(0.05f);
         Assert.Same(tile.transform, water.lastTile);
         Assert.Same(cam, waterBase.lastCamera);
+        Assert.Equal(3, water.renderCount);
     }
 
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace UnityStandardAssets.Water
 {
-    public class PlanarReflection : MonoBehaviour
+    public abstract class WaterTileRecorder : MonoBehaviour
     {
         public Transform lastTile;
         public Camera lastCamera;
@@ -18,17 +18,7 @@ namespace UnityStandardAssets.Water
         }
     }
 
-    public class WaterBase : MonoBehaviour
-    {
-        public Transform lastTile;
-        public Camera lastCamera;
-        public int renderCount;
+    public class PlanarReflection : WaterTileRecorder { }
 
-        public void WaterTileBeingRendered(Transform tr, Camera currentCam)
-        {
-            lastTile = tr;
-            lastCamera = currentCam;
-            renderCount++;
-        }
-    }
+    public class WaterBase : WaterTileRecorder { }
 }
