@@ -38,6 +38,7 @@ public class GUIController : MonoBehaviour {
     private string[] fullMissionText;
     private GameObject rccChangeRegimeButton;
 	private VehicleInterface[] vehicleInterfaces;
+	private bool isSubscribed;
 
 	public void Initialize()
 	{
@@ -58,6 +59,10 @@ public class GUIController : MonoBehaviour {
 
 	private void Subscribe()
 	{
+		// Initialize runs once per machine change; the buttons are listened to once.
+		if (isSubscribed)
+			return;
+		isSubscribed = true;
 		Messenger.AddListener ("PAUSE_CLICKED", PauseClicked);
 		Messenger.AddListener ("PLAY_CLICKED", PlayClicked);
 		Messenger.AddListener ("RESTAR_CLICKED", RestartClicked);
