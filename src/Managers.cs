@@ -1,6 +1,7 @@
 /*
  * The start of the Game scene. Sits on the object that holds every manager, takes them from it in
- * Awake and initializes them in order, each after the ones it needs.
+ * Awake and initializes them in order, each after the ones it needs. AudioManager comes last, so
+ * that its button sound plays after the GUI's listeners have run (pause stops all sounds first).
  */
 using UnityEngine;
 
@@ -24,7 +25,7 @@ public class Managers : MonoBehaviour
         Game = GetComponent<GameManager>();
         Missions = GetComponent<MissionManager>();
 
-        IManager[] startSequence = { Data, Player, Audio, Text, PauseManager, Game, Missions };
+        IManager[] startSequence = { Data, Player, Text, PauseManager, Game, Missions, Audio };
         for (int i = 0; i < startSequence.Length; i++)
         {
             startSequence[i].Initialize();
