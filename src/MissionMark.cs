@@ -45,5 +45,7 @@ public class MissionMark : MonoBehaviour
 		bool markMission = mapMenu.MarksColored (missId);
 		if (markMission)
 			GetComponent<SpriteRenderer> ().color = Color.green;
+		else
+			GetComponent<SpriteRenderer> ().color = Color.white;
 	}
 }

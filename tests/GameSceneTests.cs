@@ -12,29 +12,31 @@ public class GameSceneTests : GameTest
     // eleven more one-step levels.
     public GameSceneTests()
     {
-        Engine.RegisterScene("Game", () =>
+        Engine.RegisterScene("Game", BuildLevels);
+    }
+
+    static void BuildLevels()
+    {
+        Scenes.BuildGame();
+        Find("StartPoint").transform.position = new Vector3(1f, 0f, -5f);
+        var car = Find("Excavator").GetComponent<RCCCarControllerV2>();
+        car.useAccelerometerForSteer = car.steeringWheelControl = true;
+        var managers = Find("Managers");
+        var missions = managers.GetComponent<MissionManager>();
+        var text = managers.GetComponent<TextManager>();
+        var levels = Get<MultiMission[]>(missions, "missions").ToList();
+        var texts = Get<TextList[]>(text, "missionText").ToList();
+        var none = new GameObject[0];
+        while (levels.Count < 12)
         {
-            Scenes.BuildGame();
-            Find("StartPoint").transform.position = new Vector3(1f, 0f, -5f);
-            var car = Find("Excavator").GetComponent<RCCCarControllerV2>();
-            car.useAccelerometerForSteer = car.steeringWheelControl = true;
-            var managers = Find("Managers");
-            var missions = managers.GetComponent<MissionManager>();
-            var text = managers.GetComponent<TextManager>();
-            var levels = Get<MultiMission[]>(missions, "missions").ToList();
-            var texts = Get<TextList[]>(text, "missionText").ToList();
-            var none = new GameObject[0];
-            while (levels.Count < 12)
-            {
-                var level = Scenes.Make<MultiMission>("Level " + (levels.Count + 1));
-                level.bases = new MultiMission.Bases[0];
-                level.multiMission = new[] { new Mission { key = "DONE", progressToFinish = 1, objectsToActivate = none, objectsToDeactivateStart = none, objectsToDeactivate = none, objectsToActivateFinish = none } };
-                levels.Add(level);
-                texts.Add(texts[0]);
-            }
-            Scenes.Set(missions, "missions", levels.ToArray());
-            Scenes.Set(text, "missionText", texts.ToArray());
-        });
+            var level = Scenes.Make<MultiMission>("Level " + (levels.Count + 1));
+            level.bases = new MultiMission.Bases[0];
+            level.multiMission = new[] { new Mission { key = "DONE", progressToFinish = 1, objectsToActivate = none, objectsToDeactivateStart = none, objectsToDeactivate = none, objectsToActivateFinish = none } };
+            levels.Add(level);
+            texts.Add(texts[0]);
+        }
+        Scenes.Set(missions, "missions", levels.ToArray());
+        Scenes.Set(text, "missionText", texts.ToArray());
     }
 
     // Starts a level from the menu as the map's task window does, for a reward of 100.
@@ -128,7 +130,7 @@ public class GameSceneTests : GameTest
         Assert.True(Active("PausePanel"));
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Playing("City"));
-        Assert.Contains(Sources(), s => s.clip?.name == "Button");
+        Assert.True(Playing("Button"));
         Assert.False(Active("All Audio Sources"));
 
         Click<PlayButton>("PlayButton");
@@ -373,6 +375,45 @@ public class GameSceneTests : GameTest
             Engine.Frame();
             Assert.Equal(next, Managers.Data.currentLevel);
             Assert.Equal("Level " + (next + 1), Managers.Missions.thisMultiMission.name);
+        }
+        NoExceptions();
+    }
+
+    // Level 2 drives the excavator, then a truck, so the GUI is initialized once per machine; a
+    // restart leaves the old GUI behind. Next level still goes on by one.
+    [Fact]
+    public void NextLevelStepsByOneAfterAMachineChangeAndARestart()
+    {
+        Engine.RegisterScene("Game", () =>
+        {
+            BuildLevels();
+            var truck = Scenes.Make<Vehicle>("Truck");
+            truck.typeOfVehicle = VehicleType.Truck;
+            truck.gameObject.AddComponent<Rigidbody>();
+            var game = Find("Managers").GetComponent<GameManager>();
+            game.vehicles = game.vehicles.Append(truck).ToArray();
+            var level = Find("Level 2").GetComponent<MultiMission>();
+            var none = new GameObject[0];
+            level.multiMission = level.multiMission.Append(new Mission { missionType = MissionManager.MissionType.Truck, key = "HAUL", progressToFinish = 1, objectsToActivate = none, objectsToDeactivateStart = none, objectsToDeactivate = none, objectsToActivateFinish = none }).ToArray();
+        });
+        Engine.LoadScene("Game");
+        foreach (var restart in new[] { false, true })
+        {
+            Managers.Data.maxLevel = 3;
+            Managers.Data.currentLevel = 1;
+            Managers.Data.Save();
+            Engine.LoadScene("Game");
+            Messenger<string, int>.Broadcast("ACTION_DONE", "DONE", 1);
+            Assert.True(Find("Truck").activeSelf);
+            if (restart)
+            {
+                Click<Restart>("RestartButton");
+                Engine.Frame();
+            }
+            Click<NextLevelButton>("NextLevelButton");
+            Engine.Frame();
+            Assert.Equal(2, Managers.Data.currentLevel);
+            Assert.Equal("Level 3", Managers.Missions.thisMultiMission.name);
         }
         NoExceptions();
     }

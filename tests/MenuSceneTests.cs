@@ -155,6 +155,30 @@ public class MenuSceneTests : GameTest
         Assert.False(map.AcceptButton.interactable);
     }
 
+    // The mark picks one of two missions at each visit; only the one whose cars are owned is green.
+    [Fact]
+    public void M2_MarkColourFollowsTheMissionPickedOnEachVisit()
+    {
+        Menu();
+        var map = OpenMap();
+        var all = map.GetComponent<AllMenuMisssion>();
+        all.Missions = new[] { all.Missions[0], new MenuMission { needCarType = new[] { GarageMenu.CarType.CraneTower } } };
+        var mark = FindAny("Mark");
+        mark.GetComponent<InMarkReferenceMission>().PossibleMissionIds = new[] { 0, 1 };
+        var picked = new bool[2];
+        for (int visit = 0; visit < 20; visit++)
+        {
+            Engine.Run(1.5f);
+            int missId = Get<int>(mark.GetComponent<MissionMark>(), "missId");
+            picked[missId] = true;
+            Assert.Equal(missId == 0 ? Color.green : Color.white, mark.GetComponent<SpriteRenderer>().color);
+            map.OnHomeButtonClick();
+            map.gameObject.SetActive(false);
+            OpenMap();
+        }
+        Assert.Equal(new[] { true, true }, picked);
+    }
+
     [Fact]
     public void M2_HomeKeepsDraggedMapPosition()
     {
