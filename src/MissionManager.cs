@@ -47,6 +47,8 @@ public class MissionManager : MonoBehaviour, IManager
     {
         if (useNewMissionManager)
         {
+            currentMission = Managers.Data.currentLevel;
+            GetComponent<BonusMissionController>().ActiveBonusMission();
             GetComponent<NewMissionManager>().Initialize();
             return;
         }

@@ -6,6 +6,7 @@
  * static NMultiMission.currentMission is shared with the location, whose properties read it.
  */
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,10 +44,10 @@ public class MultiMissionManager : MonoBehaviour {
     NMultiMission.NMission thisMission;
     SMission thisSpecialMission;
     /// <summary>
-    /// Maps the 1-based global level onto a location by subtracting each location's mission count
-    /// until the remainder fits. With locations of 5 and 4 missions, level 7 becomes NMissions[1]
-    /// of the second location and level 5 becomes NMissions[4] of the first. A level beyond all
-    /// locations leaves currentLocation and thisMission unchanged.
+    /// Maps the stored level, which counts from 0, onto a location by subtracting each location's
+    /// mission count until the remainder fits. With locations of 5 and 4 missions, level 6 becomes
+    /// NMissions[1] of the second location and level 4 becomes NMissions[4] of the first. A level
+    /// beyond all locations leaves currentLocation and thisMission unchanged.
     /// </summary>
     public void LoadCurrentMission () {
         missionIndex = 0;
@@ -56,7 +57,7 @@ public class MultiMissionManager : MonoBehaviour {
             Debug.Log ("Current mission was not set");
             return;
         }
-        var missionToFind = currentMission;
+        var missionToFind = currentMission + 1;
         for (int i = 0; i < listLocation.Length; i++) {
             if (missionToFind > listLocation[i].NMissions.Length) {
                 missionToFind -= listLocation[i].NMissions.Length;
@@ -144,8 +145,8 @@ public class MultiMissionManager : MonoBehaviour {
 
     /// <summary>
     /// Pauses before showing the panel. Unlocking needs currentLevel + 1 to equal maxLevel and
-    /// maxLevel to be below this location's mission count. For example, level 3 with maxLevel 4 in
-    /// a 6-mission location raises it, while level 2 does not.
+    /// maxLevel to be below the mission count of all locations. For example, level 3 with maxLevel 4
+    /// and locations of 3 and 3 missions raises it, while level 2 does not. The reward is paid.
     /// </summary>
     public void CompleteMission () {
         Managers.PauseManager.Pause ();
@@ -155,8 +156,10 @@ public class MultiMissionManager : MonoBehaviour {
 
         // Изменение открытых миссий, перезапись максимальной
         if (Managers.Data.currentLevel + 1 == Managers.Data.maxLevel &&
-            Managers.Data.maxLevel < currentLocation.NMissions.Length)
+            Managers.Data.maxLevel < listLocation.Sum (location => location.NMissions.Length))
             Managers.Data.IncreaseMaxLevel (); // Изменение макс уровня
+        Managers.Data.cash += Managers.Data.curReward;
+        Managers.Data.Save ();
 
         // Пример показа рекламы после победы
         Managers.Game.ShowAdvertisement();

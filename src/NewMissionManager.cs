@@ -34,7 +34,7 @@ public class NewMissionManager : MonoBehaviour, IManager
     }
 
     /// <summary>
-    /// One-based level number; level 1 uses missions[0].
+    /// The stored level, which counts from 0; level 0 uses missions[0].
     /// </summary>
     public int currentMission { get; private set; }
     public MissionType currentMissionType { get; private set; }
@@ -119,9 +119,7 @@ public class NewMissionManager : MonoBehaviour, IManager
                 }
             }
 
-            // Level 0 gives index -1 and throws IndexOutOfRangeException; the negative check above
-            // runs only in development builds.
-            thisMultiMission = missions[currentMission - 1];
+            thisMultiMission = missions[currentMission];
             thisMission = thisMultiMission.multiMission[missionIndex];
         }
     }
@@ -233,6 +231,8 @@ public class NewMissionManager : MonoBehaviour, IManager
             {
                 Managers.Data.IncreaseMaxLevel();
             }
+            Managers.Data.cash += Managers.Data.curReward;
+            Managers.Data.Save();
             Managers.Game.ShowAdvertisement();
         }
     }

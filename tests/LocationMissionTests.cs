@@ -40,8 +40,24 @@ public class LocationMissionTests : GameTest
         };
     }
 
-    // The Game scene with the hand-over set and locations of 5 and 4 missions; the mission given
-    // is the second of the second location.
+    // The Game scene with the hand-over set, locations with the given numbers of missions and a
+    // text for each level.
+    static MultiMissionManager Locations(params int[] sizes)
+    {
+        Scenes.BuildGame();
+        var m = GameObject.Find("Managers");
+        m.GetComponent<MissionManager>().useNewMissionManager = true;
+        m.AddComponent<NewMissionManager>().useNewMissionManager = true;
+        m.GetComponent<PlayerManager>().player = GameObject.Find("Excavator");
+        var multi = m.AddComponent<MultiMissionManager>();
+        multi.MissionProgress = GameObject.Find("MissionProgress").GetComponent<Text>();
+        multi.FinishCircle = Scenes.Make("FinishCircle", null, false).transform;
+        multi.listLocation = sizes.Select(n => { var l = Scenes.Make<NMultiMission>("Location"); l.NMissions = new NMultiMission.NMission[n]; return l; }).ToArray();
+        Scenes.Set(m.GetComponent<TextManager>(), "missionText", Enumerable.Range(1, sizes.Sum()).Select(i => new TextList { textPart = new[] { "Level " + i } }).ToArray());
+        return multi;
+    }
+
+    // Locations of 5 and 4 missions; the mission given is the second of the second location.
     static MultiMissionManager Load(int level, NMultiMission.NMission mission)
     {
         PlayerPrefs.SetInt("FirstRun", 0);
@@ -49,24 +65,34 @@ public class LocationMissionTests : GameTest
         MultiMissionManager multi = null;
         Engine.Build(() =>
         {
-            Scenes.BuildGame();
-            var m = GameObject.Find("Managers");
-            m.GetComponent<MissionManager>().useNewMissionManager = true;
-            m.AddComponent<NewMissionManager>().useNewMissionManager = true;
-            m.GetComponent<PlayerManager>().player = GameObject.Find("Excavator");
-            multi = m.AddComponent<MultiMissionManager>();
-            multi.MissionProgress = GameObject.Find("MissionProgress").GetComponent<Text>();
-            multi.FinishCircle = Scenes.Make("FinishCircle", null, false).transform;
-            var a = Scenes.Make<NMultiMission>("Location A");
-            a.NMissions = new NMultiMission.NMission[5];
-            var b = Scenes.Make<NMultiMission>("Location B");
-            b.NMissions = new NMultiMission.NMission[4];
-            b.NMissions[1] = mission;
-            multi.listLocation = new[] { a, b };
+            multi = Locations(5, 4);
+            multi.listLocation[1].NMissions[1] = mission;
         });
         Engine.Run(0.1f);
         return multi;
     }
+
+    // Locations of 3 and 2 missions, each of which activates its object "Mission <level>"; the
+    // level is started from the menu for a reward of 100.
+    static void FromMenu(MenuMission.BonusTaskType bonus = MenuMission.BonusTaskType.None, int minutes = 0)
+    {
+        Engine.RegisterScene("Game", () =>
+        {
+            int level = 0;
+            foreach (var location in Locations(3, 2).listLocation)
+                for (int i = 0; i < location.NMissions.Length; i++)
+                {
+                    location.NMissions[i] = Mission(Base());
+                    location.NMissions[i].objectsToActivate = new[] { Make("Mission " + level++, null, 0f, false) };
+                }
+        });
+        Engine.LoadScene("Menu");
+        Engine.Frame();
+        Object.FindObjectOfType<MenuManager>().LoadGame(0, 0, bonus, minutes, 100);
+        Engine.Frame();
+    }
+
+    static string Text(string name) { return FindAny(name).GetComponent<Text>().text; }
 
     static void Done(string key)
     {
@@ -118,7 +144,7 @@ public class LocationMissionTests : GameTest
         mission.buildings = new[] { new NMultiMission.Building { building = house, stage = 1 } };
         mission.progressToFinish = 2;
 
-        var multi = Load(7, mission);
+        var multi = Load(6, mission);
 
         Assert.Same(multi.listLocation[1], multi.currentLocation);
         Assert.Equal(new Vector3(30f, 0f, 0f), Managers.Player.player.transform.position);
@@ -132,6 +158,69 @@ public class LocationMissionTests : GameTest
         NoExceptions();
     }
 
+    // A release build's first run: the five missions play in order, each win unlocks the next level
+    // and pays the reward, and each level shows its own text.
+    [Fact]
+    public void LevelsFromTheFirstPlayAllLocationsInOrder()
+    {
+        FromMenu();
+        for (int level = 0; level < 5; level++)
+        {
+            Assert.True(FindAny("Mission " + level).activeSelf);
+            Assert.Equal("Level " + (level + 1), Text("MissionInfoText"));
+            Done("ANY");
+            Assert.True(FindAny("WinPanel").activeSelf);
+            Assert.Equal(System.Math.Min(level + 2, 5), PlayerPrefs.GetInt("MaxLevel"));
+            Assert.Equal(100 * (level + 1), PlayerPrefs.GetInt("Cash"));
+            Find("NextLevelButton").SendMessage("Click");
+            Engine.Frame();
+        }
+        Assert.Equal(0, Managers.Data.currentLevel);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TimeLimitBonusCountsDownAndCutsTheRewardOnce()
+    {
+        FromMenu(MenuMission.BonusTaskType.Time, 1);
+        Assert.Equal("Time: 1:00", Text("BonusText"));
+        Managers.Game.guiController.ShowNextSlide();
+        Engine.Run(30.5f);
+        Assert.Equal("Time: 0:29", Text("BonusText"));
+        Engine.Run(40f);
+        Assert.Equal("<color=#FF0000FF>You haven't finished in time</color>", Text("BonusText"));
+        Done("ANY");
+        Assert.Equal(75, PlayerPrefs.GetInt("Cash"));
+        NoExceptions();
+    }
+
+    // NewMissionManager's own loop over the example's level: the stored level 0 plays it, and the
+    // win pays the reward.
+    [Fact]
+    public void OwnLoopPlaysLevelZeroAndPaysTheReward()
+    {
+        PlayerPrefs.SetInt("FirstRun", 0);
+        PlayerPrefs.SetInt("Reward", 100);
+        Engine.Build(() =>
+        {
+            Scenes.BuildGame();
+            var m = GameObject.Find("Managers");
+            var missions = m.GetComponent<MissionManager>();
+            missions.useNewMissionManager = true;
+            m.GetComponent<PlayerManager>().player = GameObject.Find("Excavator");
+            var own = m.AddComponent<NewMissionManager>();
+            own.MissionProgress = missions.MissionProgress;
+            Scenes.Set(own, "taskController", Get<TaskController>(missions, "taskController"));
+            Scenes.Set(own, "missions", Get<MultiMission[]>(missions, "missions"));
+        });
+        Engine.Run(0.1f);
+        Done("ZONE_1");
+        Done("ZONE_2");
+        Assert.True(FindAny("WinPanel").activeSelf);
+        Assert.Equal(100, PlayerPrefs.GetInt("Cash"));
+        NoExceptions();
+    }
+
     [Fact]
     public void UnloadingMissionRunsItsTasksInOrder()
     {
@@ -139,7 +228,7 @@ public class LocationMissionTests : GameTest
         s.listObjects = new[] { Make("CrateA", null).transform, Make("CrateB", null).transform };
         s.listPositionName = new[] { "A", "B" };
 
-        var multi = Load(7, Mission(Base(), s, "Points"));
+        var multi = Load(6, Mission(Base(), s, "Points"));
 
         Assert.Equal(new[] { "Load 1", "Unload 1", "Load 2", "Unload 2" }, s.tasks.Select(t => t.key));
         Assert.Equal("Task: Unload 2", s.tasks[3].description);
@@ -173,7 +262,7 @@ public class LocationMissionTests : GameTest
         var mission = Mission(Base(), s);
         mission.specialMission.customCountTasks = 1;
 
-        Load(7, mission);
+        Load(6, mission);
 
         Assert.Equal(new[] { "Dig 1", "Tube 1", "Pump 1", "Back 1" }, s.tasks.Select(t => t.key));
         Assert.True(FindAny("Car1").activeSelf);
@@ -202,7 +291,7 @@ public class LocationMissionTests : GameTest
             new NMultiMission.Bases { basePoint = finish, idPoint = 1 },
         };
 
-        var multi = Load(7, mission);
+        var multi = Load(6, mission);
 
         NoExceptions();
         Assert.Equal(Vector3.zero, Managers.Player.player.transform.position);
