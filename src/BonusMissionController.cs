@@ -51,7 +51,7 @@ public class BonusMissionController : MonoBehaviour {
 		while(true)
         {
 			timer = timer - 1;
-			bonusText.text = "Time: "+(timer/60) + ":" + (timer % 60);
+			bonusText.text = "Time: "+(timer/60) + ":" + (timer % 60).ToString("00");
 			if (timer<0)
             {
 				if (!isRewardAreDown)

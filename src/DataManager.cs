@@ -110,7 +110,7 @@ public class DataManager : MonoBehaviour, IManager
 
     public void ResetCurrentLevel()
     {
-        currentLevel = 1;
+        currentLevel = 0;
         Save();
     }
 

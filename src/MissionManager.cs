@@ -98,7 +98,7 @@ public class MissionManager : MonoBehaviour, IManager
 
     private void SetMission()
     {
-        if (firstType != thisMission.missionType)
+        if (firstType != thisMission.missionType || currentMissionType != thisMission.missionType)
         {
             if (missionIndex == 0)
             {
@@ -252,9 +252,9 @@ public class MissionManager : MonoBehaviour, IManager
             Debug.Log("Current Mission: " + (missionIndex + 1) + "/" + thisMultiMission.multiMission.Length + "\nProgress: " + currentProgress + "/" + thisMission.progressToFinish);
         }
 
-        curProggess = thisMission.progressToFinish >= thisMultiMission.multiMission.Length ? missionIndex + 1 : currentProgress;
+        curProggess = thisMission.progressToFinish >= thisMultiMission.multiMission.Length ? currentProgress : missionIndex + 1;
         if (MissionProgress)
-            MissionProgress.text = "Progress: " + curProggess + "/" + thisMission.progressToFinish;
+            MissionProgress.text = "Progress: " + curProggess + "/" + maxProgress;
 
         if (currentProgress == thisMission.progressToFinish)
         {

@@ -179,7 +179,7 @@ public class MultiMissionManager : MonoBehaviour {
         if (currentMission < Managers.Data.maxLevel) {
             Managers.Data.IncreaseCurrentLevel (); // Увеличение текущего уровня
         } else {
-            Managers.Data.ResetCurrentLevel (); // Сброс текущего уровня на максимально доступный
+            Managers.Data.ResetCurrentLevel (); // Сброс текущего уровня на первый
         }
 
     }

@@ -59,7 +59,7 @@ public class NewMissionManager : MonoBehaviour, IManager
     private Mission thisMission;
     public Text MissionProgress;
     /// <summary>
-    /// Denominator shown when a step starts.
+    /// Denominator of the progress display.
     /// </summary>
     private int maxProgress;
     /// <summary>
@@ -292,7 +292,7 @@ public class NewMissionManager : MonoBehaviour, IManager
             // "Progress: 2/5".
             curProggess = (thisMission.progressToFinish < thisMultiMission.multiMission.Length) ? (missionIndex + 1) : currentProgress;
 
-            MissionProgress.text = "Progress: " + curProggess + "/" + thisMission.progressToFinish.ToString();
+            MissionProgress.text = "Progress: " + curProggess + "/" + maxProgress.ToString();
             // Only an exact match ends the step; a total that jumps past the target never does.
             if (currentProgress == thisMission.progressToFinish)
             {
@@ -350,9 +350,9 @@ public class NewMissionManager : MonoBehaviour, IManager
                 }
             }
 
-            // Uses the smaller of the step's target and the step count. Example: target 5 with 3
-            // steps shows "Progress: 0 /3".
-            maxProgress = (thisMission.progressToFinish < thisMultiMission.multiMission.Length) ? thisMission.progressToFinish : thisMultiMission.multiMission.Length;
+            // Uses the larger of the step's target and the step count. Example: target 5 with 3
+            // steps shows "Progress: 0 /5".
+            maxProgress = (thisMission.progressToFinish < thisMultiMission.multiMission.Length) ? thisMultiMission.multiMission.Length : thisMission.progressToFinish;
             MissionProgress.text = "Progress: 0 /" + maxProgress.ToString();
 
             // This runs after activation, so an object listed in both start lists ends inactive.

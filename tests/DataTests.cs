@@ -35,7 +35,7 @@ public class DataTests : GameTest
         data.IncreaseCurrentLevel();
         Assert.Equal(0, PlayerPrefs.GetInt("CurrentLevel"));
         data.ResetCurrentLevel();
-        Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
+        Assert.Equal(0, PlayerPrefs.GetInt("CurrentLevel"));
 
         data.Clear();
         NewRun();

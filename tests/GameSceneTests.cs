@@ -365,7 +365,7 @@ public class GameSceneTests : GameTest
     public void NextLevelAdvancesOrResets()
     {
         Engine.LoadScene("Game");
-        foreach (var (level, next) in new[] { (0, 1), (3, 1) })
+        foreach (var (level, next) in new[] { (0, 1), (3, 0) })
         {
             Managers.Data.maxLevel = 2;
             Managers.Data.currentLevel = level;
@@ -379,7 +379,7 @@ public class GameSceneTests : GameTest
         NoExceptions();
     }
 
-    // Level 2 drives the excavator, then a truck, so the GUI is initialized once per machine; a
+    // Level 2 drives the excavator, then a truck, then the excavator again, so the GUI is initialized once per machine; a
     // restart leaves the old GUI behind. Next level still goes on by one.
     [Fact]
     public void NextLevelStepsByOneAfterAMachineChangeAndARestart()
@@ -394,7 +394,8 @@ public class GameSceneTests : GameTest
             game.vehicles = game.vehicles.Append(truck).ToArray();
             var level = Find("Level 2").GetComponent<MultiMission>();
             var none = new GameObject[0];
-            level.multiMission = level.multiMission.Append(new Mission { missionType = MissionManager.MissionType.Truck, key = "HAUL", progressToFinish = 1, objectsToActivate = none, objectsToDeactivateStart = none, objectsToDeactivate = none, objectsToActivateFinish = none }).ToArray();
+            foreach (var (type, key) in new[] { (MissionManager.MissionType.Truck, "HAUL"), (MissionManager.MissionType.Excavator, "DIG") })
+                level.multiMission = level.multiMission.Append(new Mission { missionType = type, key = key, progressToFinish = 1, objectsToActivate = none, objectsToDeactivateStart = none, objectsToDeactivate = none, objectsToActivateFinish = none }).ToArray();
         });
         Engine.LoadScene("Game");
         foreach (var restart in new[] { false, true })
@@ -405,6 +406,8 @@ public class GameSceneTests : GameTest
             Engine.LoadScene("Game");
             Messenger<string, int>.Broadcast("ACTION_DONE", "DONE", 1);
             Assert.True(Find("Truck").activeSelf);
+            Messenger<string, int>.Broadcast("ACTION_DONE", "HAUL", 1);
+            Assert.True(Find("Excavator") != null && Find("Truck") == null);
             if (restart)
             {
                 Click<Restart>("RestartButton");

@@ -55,6 +55,7 @@ public class ZoneTests : MachineTest
         goafB.transform.position = new Vector3(20f, 0f, 40f);
         Engine.Run(0.1f);
         Assert.Equal(3, Managers.Missions.currentProgress);
+        Assert.Equal("Progress: 3/9", Find("MissionProgress").GetComponent<Text>().text);
 
         item.transform.position = platform.transform.position;
         Engine.Run(0.1f);
