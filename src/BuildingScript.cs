@@ -68,9 +68,10 @@ public class BuildingScript : MonoBehaviour {
                     }
                 }
             }
+            currentStage = 0;
             SetStage (0);
             return;
-        } else if (_stage == 0) {
+        } else if (_stage == 0 && currentStage == 0) {
             if (stages[0].objectsToActivate.Length > 0) {
                 for (int j = 0; j < stages[0].objectsToActivate.Length; j++) {
                     if (stages[0].objectsToActivate[j])

@@ -47,7 +47,7 @@ public class FinishReached : MonoBehaviour
 		}
 		else
 		{
-			if (player.GetComponent<Vehicle>().typeOfVehicle.Equals(VehicleType.KruppDiggingMachine) && player.GetComponent<KDMScoopControl>().isScoopActive)
+			if (other.CompareTag("Player") && player.GetComponent<Vehicle>().typeOfVehicle.Equals(VehicleType.KruppDiggingMachine) && player.GetComponent<KDMScoopControl>().isScoopActive)
 			{
 				Messenger<string, int>.Broadcast ("ACTION_DONE", missionKey, 1, MessengerMode.DONT_REQUIRE_LISTENER);
 			}

@@ -241,16 +241,18 @@ public class NMultiMission : MonoBehaviour {
 
         currentMission.specialMission.mission.startPosition = startPosition;
         int count = currentMission.specialMission.mission.listObjects.Length;
-        // Objects move only when listObjects and listPositionName have the same length. listPoints
-        // holds matches in key order, so with names A and B, object 0 goes to point A and object 1
-        // to point B. Position is copied in world space and rotation as local rotation.
+        // Objects move only when listObjects and listPositionName have the same length. Each object
+        // goes to the point named at its index, so with names A and B, object 0 goes to point A and
+        // object 1 to point B; a name that is empty or not found leaves its object. Position is
+        // copied in world space and rotation as local rotation.
         if (currentMission.specialMission.mission.listObjects.Length == currentMission.specialMission.mission.listPositionName.Length) {
 
             for (int i = 0; i < count; i++) {
+                Transform point = GetPointByName (listPoints, currentMission.specialMission.mission.listPositionName[i]);
                 if (currentMission.specialMission.mission.listPositionName[i] != string.Empty &&
-                    currentMission.specialMission.mission.listObjects[i] != null) {
-                    listObjects[i].transform.position = listPoints[i].position;
-                    listObjects[i].transform.localRotation = listPoints[i].localRotation;
+                    currentMission.specialMission.mission.listObjects[i] != null && point != null) {
+                    listObjects[i].transform.position = point.position;
+                    listObjects[i].transform.localRotation = point.localRotation;
                 }
             }
         }

@@ -34,8 +34,8 @@ public class SpecialCargo : MonoBehaviour {
                     strings[i] = "=EMPTY=";
             }
 
-            // A new list restarts index at 0, so each enable resets the choice.
-            enumCargo = new EnumList(strings);
+            // The new list keeps the chosen index.
+            enumCargo = new EnumList(strings) { index = enumCargo.index };
         }
 
     }

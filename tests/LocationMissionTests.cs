@@ -155,6 +155,8 @@ public class LocationMissionTests : GameTest
         Done("ANY");
         Assert.True(FindAny("WinPanel").activeSelf);
         Assert.Equal(0f, Time.timeScale);
+        house.PreviousStage();
+        Assert.False(floor.activeSelf);
         NoExceptions();
     }
 
@@ -226,7 +228,7 @@ public class LocationMissionTests : GameTest
     {
         var s = Special(SpecialMission.TypeMission.unloading, "Load {0}", "Unload {0}");
         s.listObjects = new[] { Make("CrateA", null).transform, Make("CrateB", null).transform };
-        s.listPositionName = new[] { "A", "B" };
+        s.listPositionName = new[] { "None", "B" };
 
         var multi = Load(6, Mission(Base(), s, "Points"));
 
@@ -234,6 +236,7 @@ public class LocationMissionTests : GameTest
         Assert.Equal("Task: Unload 2", s.tasks[3].description);
         Assert.Equal(new Vector3(5f, 0f, 0f), Managers.Player.player.transform.position);
         Assert.Equal(new Vector3(2f, 0f, 0f), s.listObjects[1].position);
+        Assert.Equal(Vector3.zero, s.listObjects[0].position);
         Assert.True(FindAny("Cargo1").activeInHierarchy);
         Assert.Equal("Progress: 0 /4", Find("MissionProgress").GetComponent<Text>().text);
         Done("Unload 1");
@@ -309,6 +312,8 @@ public class LocationMissionTests : GameTest
         Assert.Equal(new[] { "Pipes", "Beams", "Boxes" }, new NMultiMission.CargoSpecial { SpecialCargo = cargo }.EnumCargo.values);
 
         cargo.enumCargo.index = 1;
+        go.SetActive(false);
+        go.SetActive(true);
         cargo.SetCargo();
 
         Assert.Equal(new[] { false, true, false }, cargo.cargos.Select(c => c.activeSelf));

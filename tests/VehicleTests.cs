@@ -494,6 +494,11 @@ public class VehicleTests : MachineTest
             ground = Ground(0f, 0f, 20f);
         });
         Assert.Same(kdm, Managers.Player.player);
+        Box(Make("Rock", null, 0f, 0f, 20f), 1f).AddComponent<Rigidbody>().isKinematic = true;
+        kdm.GetComponent<KDMScoopControl>().ActivateScope();
+        Engine.Run(0.05f);
+        kdm.GetComponent<KDMScoopControl>().ActivateScope();
+        Assert.Empty(keys);
         kdm.transform.position = new Vector3(0f, 0f, 17f);
         Engine.Run(0.5f);
         Assert.Empty(keys);
