@@ -22,7 +22,7 @@ public class AddScripts : MonoBehaviour {
                     {
 						index = item.name.Length;
                     }
-					if(meshs[i].name.Contains(item.name.Substring(0, index-1)))
+					if(meshs[i].name.Contains(item.name.Substring(0, index)))
                     {
 						meshs[i].mesh = item;
 

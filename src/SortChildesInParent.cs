@@ -13,6 +13,8 @@ public class SortChildesInParent : MonoBehaviour {
 
         foreach (Transform child in all)
         {
+            if (child == sortedObjects)
+                continue;
             Regex rg = new Regex(" \\(+[\\d-]+\\)");
             string groupName = rg.Replace(child.gameObject.name, string.Empty);
 
@@ -125,7 +127,7 @@ public class SortChildesInParent : MonoBehaviour {
             child.SetSiblingIndex(number);
             child.gameObject.name = "[" + name + "]";
 
-            child = transform.GetChild(number);
+            child = transform.GetChild(Mathf.Min(number, transform.childCount - 1));
             DestroyImmediate(child.gameObject.GetComponent<DrawWp>());
             DestroyImmediate(child.gameObject.GetComponent<Waypoint>());
 

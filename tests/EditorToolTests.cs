@@ -35,8 +35,8 @@ public class EditorToolTests : GameTest
     public void ChangeMeshMakesRenderedMeshesBreakable()
     {
         var tool = Scenes.Make<AddScripts>("Wall");
-        var bricks = new Mesh { name = "Bricks" };
-        tool.newMeshes = new[] { bricks };
+        var bricks = new Mesh { name = "Brick fractured" };
+        tool.newMeshes = new[] { bricks, new Mesh { name = "Glassy" } };
         var brick = Make("Brick 1", tool.transform);
         var glass = Make("Glass", tool.transform);
         var rope = Make("Rope", tool.transform);
@@ -134,6 +134,10 @@ public class EditorToolTests : GameTest
         Assert.Equal(new[] { "[1]", "[2]", "[3]" }, Names(tool.transform));
         Assert.Null(last.GetComponent<MultiMission>());
         Assert.Equal("[3]", last.name);
+
+        Menu(tool, "Sort and add checkpoints in childes");
+        Assert.Equal(new[] { "[1]", "[2]", "[3]" }, Names(tool.transform));
+        Assert.Equal(3, last.GetComponent<Checkpoint>().checkpointIndex);
     }
 
     [Fact]
