@@ -40,7 +40,7 @@ public class GarageMenu : MonoBehaviour
     /// ShowSelectCar and ClickButtonBuy index this array with numberCar, so it needs one price for
     /// every car in CarList.
     /// </summary>
-    private int[] carCosts; //Стоимость машин
+    private int[] carCosts = new []{0, 3500, 2600, 1100, 4200}; //Стоимость машин (смотрим их порядок в списке UI/Panel_Garage/CarList)
 
     private Transform specCamPosition; //specCameraPosition of Car to Lerp camPoition 
     /// <summary>
@@ -54,12 +54,6 @@ public class GarageMenu : MonoBehaviour
         if (startCamPosition == Vector3.zero)
             startCamPosition = Camera.main.transform.position;
     }
-
-    private void Start ()
-	{
-	    //Задаем стоимости машин (смотрим их порядок в списке UI/Panel_Garage/CarList)
-	    carCosts = new []{0, 3500, 2600, 1100, 4200};
-	}
 
     private void OnEnable()
     {

@@ -25,7 +25,7 @@ public class UIController : MonoBehaviour {
     public void ChooseSteering()
     {
         startMenu.SetActive(false);
-        steeringMenu.SetActive(false);
+        steeringMenu.SetActive(true);
         missionsMenu.SetActive(false);
         levelsMenu.SetActive(false);
         loadingMenu.SetActive(false);

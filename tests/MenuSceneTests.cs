@@ -72,6 +72,18 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
+    public void M1_FirstOpenPricesAnUnboughtFirstCarAndPaysRewards()
+    {
+        var data = Menu();
+        data.carBought[0] = false;
+        var g = Show<GarageMenu>("Panel_Garage");
+        Assert.Equal("0", g.CostText.text);
+        g.EarnButton();
+        Assert.Equal(35, data.cash);
+        NoExceptions();
+    }
+
+    [Fact]
     public void M1_CheatInDebugBuildAndOneRewardPerVideoWhileOpen()
     {
         Debug.isDebugBuild = true;
@@ -224,8 +236,10 @@ public class MenuSceneTests : GameTest
     public void M3_MenuUiLevelSoundSpawnerAndUrl()
     {
         Menu();
-        Assert.Equal(new[] { true, false, false, false, false },
-            new[] { "StartMenu", "SteeringMenu", "MissionsMenu", "LevelsMenu", "LoadingMenu" }.Select(n => FindAny(n).activeSelf));
+        var menus = new[] { "StartMenu", "SteeringMenu", "MissionsMenu", "LevelsMenu", "LoadingMenu" };
+        Assert.Equal(new[] { true, false, false, false, false }, menus.Select(n => FindAny(n).activeSelf));
+        Find("Canvas").GetComponent<UIController>().ChooseSteering();
+        Assert.Equal(new[] { false, true, false, false, false }, menus.Select(n => FindAny(n).activeSelf));
         var sounds = Find("Canvas").AddComponent<AudioManagesInMenu>();
         sounds.audioSourceOnCanvas = sounds.gameObject.AddComponent<AudioSource>();
         sounds.buttonClip = AudioClip.Create("Click", 4410, 1, 44100, false);
