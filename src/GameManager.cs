@@ -68,6 +68,7 @@ public class GameManager : MonoBehaviour, IManager
         if (param == "Accelerometer")
         {
             UseAccelerometer(true);
+            UseSteeringWheel(false);
         }
         if (param == "Arrows")
         {

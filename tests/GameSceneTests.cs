@@ -235,7 +235,7 @@ public class GameSceneTests : GameTest
     public void G7_StoredSteeringTypeSetsTheCarFlags()
     {
         Engine.LoadScene("Game");
-        foreach (var (type, accelerometer, wheel) in new[] { ("Accelerometer", true, true), ("Wheel", false, true), ("Arrows", false, false) })
+        foreach (var (type, accelerometer, wheel) in new[] { ("Accelerometer", true, false), ("Wheel", false, true), ("Arrows", false, false) })
         {
             Managers.Data.SetSteeringType(type);
             Engine.LoadScene("Game");
