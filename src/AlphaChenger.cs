@@ -22,6 +22,7 @@ public class AlphaChenger : MonoBehaviour {
 
 	void StartLerp()
 	{
+		t.Kill();
 		t = mat.DOColor(c, Duration).SetLoops(-1, LoopType.Yoyo);
 	}
 

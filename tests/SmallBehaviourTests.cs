@@ -205,12 +205,16 @@ public class SmallBehaviourTests : GameTest
     public void AlphaChengerFadesBackAndForth()
     {
         var mat = new Material((Shader)null);
-        Add<AlphaChenger>(a => a.mat = mat);
+        var alpha = Add<AlphaChenger>(a => a.mat = mat);
         Assert.Equal(0.6f, mat.color.a, 3);
         Engine.Run(1.5f);
         Assert.Equal(0.1f, mat.color.a, 1);
         Engine.Run(1f);
         Assert.Equal(0.6f, mat.color.a, 1);
+        alpha.enabled = false;
+        alpha.enabled = true;
+        Engine.Run(1f);
+        Assert.Equal(1, DOTween.Kill(mat));
     }
 
     [Fact]
