@@ -53,6 +53,7 @@ public class SetCamera : MonoBehaviour
     void OnEnable()
     {
         Debug.Log("Start Explosions Action");
+        currentCamera = 0;
         Init();
     }
 
