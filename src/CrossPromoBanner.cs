@@ -80,6 +80,8 @@ public class CrossPromoBanner : MonoBehaviour
 		if (wwwText.text == string.Empty)
 			yield break;
 		Init (wwwText.text);
+		if (tempBase.Count == 0)
+			yield break;
 
 		int selectId = Random.Range (0, tempBase.Count);
 
@@ -88,7 +90,7 @@ public class CrossPromoBanner : MonoBehaviour
 
 		uiBannerImg.sprite = Sprite.Create (www.texture,
 		                                    new Rect (0, 0, www.texture.width, www.texture.height),
-		                                    new Vector2 (www.texture.width / 2, www.texture.height / 2));
+		                                    new Vector2 (0.5f, 0.5f));
 
 		CanvasBanner.enabled = true;
 
