@@ -71,9 +71,9 @@ public class ExcavatorController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        initialHoleArmAngle = holeArm.rotation.z;
-        initialSmallArmAngle = smallArm.rotation.z;
-        initialScoopAngle = scoop.rotation.z;
+        initialHoleArmAngle = holeArm.localEulerAngles.z > 180 ? holeArm.localEulerAngles.z - 360 : holeArm.localEulerAngles.z;
+        initialSmallArmAngle = smallArm.localEulerAngles.z > 180 ? smallArm.localEulerAngles.z - 360 : smallArm.localEulerAngles.z;
+        initialScoopAngle = scoop.localEulerAngles.z > 180 ? scoop.localEulerAngles.z - 360 : scoop.localEulerAngles.z;
         currentHydraulicStatus = false;
     }
 

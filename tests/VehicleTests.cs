@@ -148,6 +148,20 @@ public class VehicleTests : MachineTest
     }
 
     [Fact]
+    public void ExcavatorArmLimitsCountFromTheArmsStartAngle()
+    {
+        Game();
+        var ex = Find("Excavator");
+        var arm = Make("HoleArm", ex);
+        arm.transform.localEulerAngles = new Vector3(0f, 0f, 20f);
+        Set(ex.AddComponent<ExcavatorController>(), "tower", Make("Tower", ex).transform, "holeArm", arm.transform, "smallArm", Make("SmallArm", arm).transform,
+            "scoop", Make("Scoop", arm).transform, "holeArmControls", Bar(1f), "smallArmControls", Bar(), "scoopControls", Bar(), "hydraulicSound", Sound(ex));
+        Work();
+        Engine.Run(4f);
+        Assert.InRange(arm.transform.localEulerAngles.z, 50f, 50.2f);
+    }
+
+    [Fact]
     public void QuarryExcavatorMovesSmallArmAndTiltsScoopWithinLimitsByTweens()
     {
         Game();
