@@ -1,7 +1,7 @@
 /*
  * Sits with a Deformer below a KDMScoopControl. While the scoop is active and inside a
- * Ground-tagged collider, it marks the scoop underground and enables the Deformer; leaving Ground
- * clears both.
+ * Ground-tagged collider, it marks the scoop underground and enables the Deformer; switching the
+ * scoop off or leaving Ground clears both.
  */
 using UnityEngine;
 
@@ -18,12 +18,12 @@ public class KDMScoopTrigger : MonoBehaviour
     
     void OnTriggerStay(Collider other)
     {
-        // This is checked on every stay, so activating the scoop while already inside Ground takes
-        // effect on the next physics step.
-        if (other.CompareTag("Ground") && scoopControl.isScoopActive)
+        // This is checked on every stay, so switching the scoop on or off while already inside
+        // Ground takes effect on the next physics step.
+        if (other.CompareTag("Ground"))
         {
-            scoopControl.underGround = true;
-            deformer.enabled = true;
+            scoopControl.underGround = scoopControl.isScoopActive;
+            deformer.enabled = scoopControl.isScoopActive;
         }
     }
 

@@ -523,6 +523,27 @@ public class VehicleTests : MachineTest
     }
 
     [Fact]
+    public void DiggingMachineScoopSwitchedOffInTheGroundDigsNoMore()
+    {
+        var kdm = Make("KDM");
+        kdm.AddComponent<Rigidbody>();
+        var control = kdm.AddComponent<KDMScoopControl>();
+        control.Scoop = Box(Make("Scoop", kdm), 1f).transform;
+        control.ScoopeCollider = control.Scoop.GetComponent<Collider>();
+        var teeth = Box(Make("Teeth", control.Scoop.gameObject, 0f, -0.3f, 0f), 1f, true);
+        teeth.AddComponent<Deformer>().enabled = false;
+        teeth.AddComponent<KDMScoopTrigger>();
+        var ground = Ground(0f, 0f, 0f);
+        control.ActivateScope();
+        Engine.Run(0.5f);
+        control.ActivateScope();
+        Engine.Run(0.1f);
+        kdm.transform.position = new Vector3(0f, -0.1f, 0f);
+        Engine.Run(0.5f);
+        Assert.InRange(Lowest(ground), -0.31f, -0.29f);
+    }
+
+    [Fact]
     public void DozerLowersTheGroundAndGroundSmoothReportsOnce()
     {
         var plane = Ground(0f, 0f, 0f);
