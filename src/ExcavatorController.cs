@@ -183,11 +183,11 @@ public class ExcavatorController : MonoBehaviour
     {
         float enginOnPosture = CrossPlatformInputManager.GetAxis("ExcavatorMovingVertical");
         float turn = CrossPlatformInputManager.GetAxis("ExcavatorMovingHorizontal");
-        if (enginOnPosture > 0 || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+        if (enginOnPosture > 0 || (enginOnPosture == 0 && GetComponent<Rigidbody>().velocity.magnitude > 0.03f))
         {
-            // Speed is a magnitude, so the scroll direction comes from which branch runs. Any
-            // speed above 0.03 lands here, so the branch below runs only for negative input at
-            // speeds of 0.03 or less.
+            // Speed is a magnitude, so the scroll direction comes from which branch runs. Forward
+            // input, or none at a speed above 0.03, lands here; negative input runs the branch
+            // below.
             leftTrack.mainTextureOffset += new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
             rightTrack.mainTextureOffset += new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
         }

@@ -252,7 +252,7 @@ public class PileDriverController : MonoBehaviour
         float input = CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
         float input2 = CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
 
-        if (input > 0.0f || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+        if (input > 0.0f || (input == 0.0f && GetComponent<Rigidbody>().velocity.magnitude > 0.03f))
         {
             leftTrack.mainTextureOffset += new Vector2(0.0f, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
             rightTrack.mainTextureOffset += new Vector2(0.0f, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);

@@ -26,7 +26,7 @@ public class TracksMachinesController : MonoBehaviour {
 
         if (isNeedX)
         {
-            if (verticalInput > 0f || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+            if (verticalInput > 0f || (verticalInput == 0f && GetComponent<Rigidbody>().velocity.magnitude > 0.03f))
             {
                 leftTrack.mainTextureOffset += new Vector2(-GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime, 0f);
                 rightTrack.mainTextureOffset += new Vector2(-GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime, 0f);
@@ -42,7 +42,7 @@ public class TracksMachinesController : MonoBehaviour {
         }
         else
         {
-            if (verticalInput > 0f || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+            if (verticalInput > 0f || (verticalInput == 0f && GetComponent<Rigidbody>().velocity.magnitude > 0.03f))
             {
                 leftTrack.mainTextureOffset += new Vector2(0f, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
                 rightTrack.mainTextureOffset += new Vector2(0f,-GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);

@@ -325,6 +325,23 @@ public class VehicleTests : MachineTest
     }
 
     [Fact]
+    public void PileDriverAndTrackedMachineScrollTheirTracksBackWhileReversing()
+    {
+        PileDriver("PILE_ZONE");
+        Work();
+        var pd = Find("PileDriver");
+        var car = Make("Car", null, 0f, 0f, 60f).AddComponent<Rigidbody>();
+        var track = new Material((Shader)null);
+        Set(car.gameObject.AddComponent<TracksMachinesController>(), "leftTrack", track, "rightTrack", new Material((Shader)null));
+        car.velocity = pd.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, -2f);
+        Axis("PileDriverMovingVertical", -1f);
+        Axis("ExcavatorMovingVertical", -1f);
+        Engine.Run(1f);
+        Assert.InRange(Get<Material>(pd.GetComponent<PileDriverController>(), "leftTrack").mainTextureOffset.y, 3.9f, 4.1f);
+        Assert.InRange(track.mainTextureOffset.x, 1.9f, 2.1f);
+    }
+
+    [Fact]
     public void PumpTurnsBendsArmWithinLimitsStopsOnHitAndPoursThroughTheHose()
     {
         GameObject tower = null, arm = null, hose = null, obstacle = null, spray = null;
