@@ -87,6 +87,7 @@ public class ExcavatorController : MonoBehaviour
             // it to kinematic.
             GetComponent<Rigidbody>().isKinematic = false;
             HydraulicSound(false);
+            currentHydraulicStatus = false;
             return;
         }
 

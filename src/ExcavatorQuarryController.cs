@@ -115,6 +115,7 @@ public class ExcavatorQuarryController : MonoBehaviour
         {
             GetComponent<Rigidbody>().isKinematic = false;
             HydraulicSound(false);
+            currentHydraulicStatus = false;
             return;
         }
         // Below 0.3 units per second the body is made kinematic, so it holds still while the arm

@@ -109,6 +109,7 @@ public class PileDriverController : MonoBehaviour
             ApllyTrackOffset();
             GetComponent<Rigidbody>().isKinematic = false;
             HydraulicSound(false);
+            currentHydraulicStatus = false;
             return;
         }
 
