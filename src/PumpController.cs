@@ -291,7 +291,7 @@ public class PumpController : MonoBehaviour {
 			{
 				hydraulicSound.Stop();
 			}
-			currentHydraulicStatus = playHydraulicSound;
+			currentHydraulicStatus = enable;
 		}
 	}
 
