@@ -244,8 +244,8 @@ public class PumpController : MonoBehaviour {
 
 		Vector3 moduleAngles = rotator.localEulerAngles;
 
-        //поворачиваем руку прав дпя м2
-        rotator.Rotate(Vector3.right, thisSpeed);
+        //поворачиваем руку вокруг выбранной оси
+        rotator.Rotate(axis, thisSpeed);
 
 		float angle = DirectionAngle(armInput.parent.up, rotator.up, Vector3.Cross(armInput.parent.right, armInput.parent.up));
 
@@ -253,7 +253,7 @@ public class PumpController : MonoBehaviour {
 		{
 			playHydraulicSound = false;
 			//back moving if the limit angle has benn overcome 
-			rotator.Rotate(Vector3.right, -1 * thisSpeed);
+			rotator.Rotate(axis, -1 * thisSpeed);
 		}
 
         
