@@ -204,6 +204,7 @@ public class PumpController : MonoBehaviour {
 		Vector3 axis = Vector3.zero;
 
 		float thisSpeed = speed;
+		bool thisSound = playHydraulicSound;
 
 		if (xAxis)
 		{
@@ -251,7 +252,7 @@ public class PumpController : MonoBehaviour {
 
 		if (angle < minAngle || angle > maxAngle)
 		{
-			playHydraulicSound = false;
+			playHydraulicSound = thisSound;
 			//back moving if the limit angle has benn overcome 
 			rotator.Rotate(axis, -1 * thisSpeed);
 		}
