@@ -94,7 +94,7 @@ public class TruckBigContainerController : MonoBehaviour
             curRotation.x += rotateModificator * speedRotation * Time.deltaTime;
             Container_t.DOLocalRotate(curRotation, 0.1F, RotateMode.Fast);
 
-            curRotationDoor.x += rotateModificator * speedRotation * Time.deltaTime;
+            curRotationDoor.x += rotateModificator * speedRotationDoor * Time.deltaTime;
             if (Container_door_t)
             {
                 Container_door_t.DOLocalRotate(curRotationDoor, 0.1F, RotateMode.Fast);
@@ -120,7 +120,7 @@ public class TruckBigContainerController : MonoBehaviour
             curRotation.x += rotateModificator * speedRotation * Time.deltaTime;
             Container_t.DOLocalRotate(curRotation, 0.1F, RotateMode.Fast);
 
-            curRotationDoor.x += rotateModificator * speedRotation * Time.deltaTime;
+            curRotationDoor.x += rotateModificator * speedRotationDoor * Time.deltaTime;
             Container_door_t.DOLocalRotate(curRotationDoor, 0.1F, RotateMode.Fast);
             LineRender();
             if (curRotation.x < 70f)
