@@ -159,6 +159,7 @@ public class VehicleTests : MachineTest
         Work();
         Engine.Run(4f);
         Assert.InRange(arm.transform.localEulerAngles.z, 50f, 50.2f);
+        NoExceptions();
     }
 
     [Fact]
@@ -339,6 +340,7 @@ public class VehicleTests : MachineTest
         Engine.Run(1f);
         Assert.InRange(Get<Material>(pd.GetComponent<PileDriverController>(), "leftTrack").mainTextureOffset.y, 3.9f, 4.1f);
         Assert.InRange(track.mainTextureOffset.x, 1.9f, 2.1f);
+        NoExceptions();
     }
 
     [Fact]
@@ -558,6 +560,7 @@ public class VehicleTests : MachineTest
         kdm.transform.position = new Vector3(0f, -0.1f, 0f);
         Engine.Run(0.5f);
         Assert.InRange(Lowest(ground), -0.31f, -0.29f);
+        NoExceptions();
     }
 
     [Fact]
