@@ -204,6 +204,7 @@ public class PumpController : MonoBehaviour {
 		Vector3 axis = Vector3.zero;
 
 		float thisSpeed = speed;
+		bool thisSound = playHydraulicSound;
 
 		if (xAxis)
 		{
@@ -244,16 +245,16 @@ public class PumpController : MonoBehaviour {
 
 		Vector3 moduleAngles = rotator.localEulerAngles;
 
-        //поворачиваем руку прав дпя м2
-        rotator.Rotate(Vector3.right, thisSpeed);
+        //поворачиваем руку вокруг выбранной оси
+        rotator.Rotate(axis, thisSpeed);
 
 		float angle = DirectionAngle(armInput.parent.up, rotator.up, Vector3.Cross(armInput.parent.right, armInput.parent.up));
 
 		if (angle < minAngle || angle > maxAngle)
 		{
-			playHydraulicSound = false;
+			playHydraulicSound = thisSound;
 			//back moving if the limit angle has benn overcome 
-			rotator.Rotate(Vector3.right, -1 * thisSpeed);
+			rotator.Rotate(axis, -1 * thisSpeed);
 		}
 
         
@@ -291,7 +292,7 @@ public class PumpController : MonoBehaviour {
 			{
 				hydraulicSound.Stop();
 			}
-			currentHydraulicStatus = playHydraulicSound;
+			currentHydraulicStatus = enable;
 		}
 	}
 

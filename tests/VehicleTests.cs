@@ -148,6 +148,21 @@ public class VehicleTests : MachineTest
     }
 
     [Fact]
+    public void ExcavatorArmLimitsCountFromTheArmsStartAngle()
+    {
+        Game();
+        var ex = Find("Excavator");
+        var arm = Make("HoleArm", ex);
+        arm.transform.localEulerAngles = new Vector3(0f, 0f, 20f);
+        Set(ex.AddComponent<ExcavatorController>(), "tower", Make("Tower", ex).transform, "holeArm", arm.transform, "smallArm", Make("SmallArm", arm).transform,
+            "scoop", Make("Scoop", arm).transform, "holeArmControls", Bar(1f), "smallArmControls", Bar(), "scoopControls", Bar(), "hydraulicSound", Sound(ex));
+        Work();
+        Engine.Run(4f);
+        Assert.InRange(arm.transform.localEulerAngles.z, 50f, 50.2f);
+        NoExceptions();
+    }
+
+    [Fact]
     public void QuarryExcavatorMovesSmallArmAndTiltsScoopWithinLimitsByTweens()
     {
         Game();
@@ -307,6 +322,24 @@ public class VehicleTests : MachineTest
         tubeBar.value = 1f;
         Engine.Run(4f);
         Assert.InRange(tube.transform.localPosition.y, 170f, 170.1f);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void PileDriverAndTrackedMachineScrollTheirTracksBackWhileReversing()
+    {
+        PileDriver("PILE_ZONE");
+        Work();
+        var pd = Find("PileDriver");
+        var car = Make("Car", null, 0f, 0f, 60f).AddComponent<Rigidbody>();
+        var track = new Material((Shader)null);
+        Set(car.gameObject.AddComponent<TracksMachinesController>(), "leftTrack", track, "rightTrack", new Material((Shader)null));
+        car.velocity = pd.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, -2f);
+        Axis("PileDriverMovingVertical", -1f);
+        Axis("ExcavatorMovingVertical", -1f);
+        Engine.Run(1f);
+        Assert.InRange(Get<Material>(pd.GetComponent<PileDriverController>(), "leftTrack").mainTextureOffset.y, 3.9f, 4.1f);
+        Assert.InRange(track.mainTextureOffset.x, 1.9f, 2.1f);
         NoExceptions();
     }
 
@@ -510,6 +543,28 @@ public class VehicleTests : MachineTest
         Assert.InRange(Lowest(ground), -0.31f, -0.29f);
         Assert.Contains("ZONE_1", keys);
         Assert.Equal("ZONE_2", Managers.Missions.thisMission.key);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void DiggingMachineScoopSwitchedOffInTheGroundDigsNoMore()
+    {
+        var kdm = Make("KDM");
+        kdm.AddComponent<Rigidbody>();
+        var control = kdm.AddComponent<KDMScoopControl>();
+        control.Scoop = Box(Make("Scoop", kdm), 1f).transform;
+        control.ScoopeCollider = control.Scoop.GetComponent<Collider>();
+        var teeth = Box(Make("Teeth", control.Scoop.gameObject, 0f, -0.3f, 0f), 1f, true);
+        teeth.AddComponent<Deformer>().enabled = false;
+        teeth.AddComponent<KDMScoopTrigger>();
+        var ground = Ground(0f, 0f, 0f);
+        control.ActivateScope();
+        Engine.Run(0.5f);
+        control.ActivateScope();
+        Engine.Run(0.1f);
+        kdm.transform.position = new Vector3(0f, -0.1f, 0f);
+        Engine.Run(0.5f);
+        Assert.InRange(Lowest(ground), -0.31f, -0.29f);
         NoExceptions();
     }
 
