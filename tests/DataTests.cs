@@ -12,7 +12,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void D1_ProgressIsCreatedSavedAndLoaded()
+    public void ProgressIsCreatedSavedAndLoaded()
     {
         Engine.LoadScene("Game");
         Assert.Equal(1, PlayerPrefs.GetInt("MaxLevel"));

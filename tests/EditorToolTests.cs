@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// E1: the editor tools, run as the editor runs them: not playing, by their context-menu items.
+// The editor tools, run as the editor runs them: not playing, by their context-menu items.
 public class EditorToolTests : GameTest
 {
     public EditorToolTests()

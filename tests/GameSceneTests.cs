@@ -56,7 +56,7 @@ public class GameSceneTests : GameTest
     static void Click<T>(string name) where T : Component { Find(name).GetComponent<T>().SendMessage("Click"); }
 
     [Fact]
-    public void G1_LevelStartsAtTheFirstStep()
+    public void LevelStartsAtTheFirstStep()
     {
         Play(0, MenuMission.BonusTaskType.Time, 1);
 
@@ -83,7 +83,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G2_DrivingThroughBothZonesWinsTheLevel()
+    public void DrivingThroughBothZonesWinsTheLevel()
     {
         Play(0);
         Car().velocity = new Vector3(0f, 0f, 10f);
@@ -105,7 +105,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G3_CargoCrashShowsTheSignThenLoses()
+    public void CargoCrashShowsTheSignThenLoses()
     {
         Play(0);
         Managers.Missions.CagroCrashed();
@@ -123,7 +123,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G4_ButtonsPauseResumeRestartAndLeave()
+    public void ButtonsPauseResumeRestartAndLeave()
     {
         Play(0);
         Click<PauseButton>("PauseButton");
@@ -164,7 +164,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G5_SwitchRegimeTogglesInterfaceBodyAndCamera()
+    public void SwitchRegimeTogglesInterfaceBodyAndCamera()
     {
         Play(0);
         var cam = Managers.Game.mainCamera;
@@ -188,7 +188,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G6_MissingTheTimeLimitCutsTheReward()
+    public void MissingTheTimeLimitCutsTheReward()
     {
         Play(0, MenuMission.BonusTaskType.Time, 1);
         Assert.Equal("Time: 1:00", Text("BonusText"));
@@ -232,7 +232,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G7_StoredSteeringTypeSetsTheCarFlags()
+    public void StoredSteeringTypeSetsTheCarFlags()
     {
         Engine.LoadScene("Game");
         foreach (var (type, accelerometer, wheel) in new[] { ("Accelerometer", true, false), ("Wheel", false, true), ("Arrows", false, false) })
@@ -247,7 +247,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G8_CamerasFollowConfigTouchPadAndPinch()
+    public void CamerasFollowConfigTouchPadAndPinch()
     {
         Play(0);
         var cam = Managers.Game.mainCamera.transform;
@@ -287,7 +287,7 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void G9_AmbienceLoopsAndButtonSoundsGrowThePool()
+    public void AmbienceLoopsAndButtonSoundsGrowThePool()
     {
         Play(0);
         Engine.Run(11f);

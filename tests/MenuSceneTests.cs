@@ -42,7 +42,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M1_GarageBrowsesPricesAndBuys()
+    public void GarageBrowsesPricesAndBuys()
     {
         var data = Menu();
         var g = Show<GarageMenu>("Panel_Garage");
@@ -72,7 +72,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M1_FirstOpenPricesAnUnboughtFirstCarAndPaysRewards()
+    public void FirstOpenPricesAnUnboughtFirstCarAndPaysRewards()
     {
         var data = Menu();
         data.carBought[0] = false;
@@ -84,7 +84,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M1_CheatInDebugBuildAndOneRewardPerVideoWhileOpen()
+    public void CheatInDebugBuildAndOneRewardPerVideoWhileOpen()
     {
         Debug.isDebugBuild = true;
         var data = Menu();
@@ -104,7 +104,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M1_CameraGlidesToSpecPositionOrBack()
+    public void CameraGlidesToSpecPositionOrBack()
     {
         Menu();
         var g = Show<GarageMenu>("Panel_Garage");
@@ -119,7 +119,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M2_MapMarkTaskWindowAcceptStartsMission()
+    public void MapMarkTaskWindowAcceptStartsMission()
     {
         Menu();
         var map = OpenMap();
@@ -149,7 +149,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M2_MissingCarKeepsMarkPlainAndAcceptOff()
+    public void MissingCarKeepsMarkPlainAndAcceptOff()
     {
         Menu();
         var map = OpenMap();
@@ -169,7 +169,7 @@ public class MenuSceneTests : GameTest
 
     // The mark picks one of two missions at each visit; only the one whose cars are owned is green.
     [Fact]
-    public void M2_MarkColourFollowsTheMissionPickedOnEachVisit()
+    public void MarkColourFollowsTheMissionPickedOnEachVisit()
     {
         Menu();
         var map = OpenMap();
@@ -192,7 +192,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M2_HomeKeepsDraggedMapPosition()
+    public void HomeKeepsDraggedMapPosition()
     {
         Menu();
         var map = OpenMap();
@@ -213,7 +213,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M2_ChangeCameraPositionByLevel()
+    public void ChangeCameraPositionByLevel()
     {
         var data = Menu();
         var spots = new[] { Scenes.Make("Spot0").transform, Scenes.Make("Spot1").transform };
@@ -233,7 +233,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M3_MenuUiLevelSoundSpawnerAndUrl()
+    public void MenuUiLevelSoundSpawnerAndUrl()
     {
         Menu();
         var menus = new[] { "StartMenu", "SteeringMenu", "MissionsMenu", "LevelsMenu", "LoadingMenu" };
@@ -282,7 +282,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M3_CrossPromoBannerShowsOtherAppAndOpensStore()
+    public void CrossPromoBannerShowsOtherAppAndOpensStore()
     {
         var banner = Banner("IMG;com.example.game\r\nIMG,com.other.app,123\r\n", out var canvas);
         Assert.True(canvas.enabled);
@@ -296,7 +296,7 @@ public class MenuSceneTests : GameTest
     }
 
     [Fact]
-    public void M3_EmptyBannerListShowsNothing()
+    public void EmptyBannerListShowsNothing()
     {
         var banner = Banner("", out var canvas);
         Assert.False(canvas.enabled);

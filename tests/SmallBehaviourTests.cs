@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.Water;
 using Xunit;
 
-// S1: the small behaviours and demos, run on the frame.
+// The small behaviours and demos, run on the frame.
 public class SmallBehaviourTests : GameTest
 {
     // Builds as a scene loads: Awake and OnEnable come after set has filled in the inspector values.

@@ -1,4 +1,4 @@
-// The machines (jobs V1 to V9 and V13): each built on the Game scene as a scene holds it, driven by
+// The machines: each built on the Game scene as a scene holds it, driven by
 // the axes, scrollbars and buttons a player uses and by the physics stand-in.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The mission triggers (jobs V10 to V12): zones, breakables, the shuttle launch and the explosion
+// The mission triggers: zones, breakables, the shuttle launch and the explosion
 // cameras, in the Game scene as the example builds it.
 using UnityEngine;
 using UnityEngine.UI;
