@@ -23,7 +23,7 @@ IEnumerator Spawn()
 	while(true)
         {
 		yield return time;
-		GameObject go = (GameObject)Instantiate(Objects[Random.Range(0, Objects.Length)], m_transform.position + Random.onUnitSphere * 9f, m_transform.rotation) ;
+		Instantiate(Objects[Random.Range(0, Objects.Length)], m_transform.position + Random.onUnitSphere * 9f, m_transform.rotation) ;
         }
     }
 }
