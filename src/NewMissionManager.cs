@@ -336,11 +336,11 @@ public class NewMissionManager : MonoBehaviour, IManager
         }
         else
         {
-            int temp;
-            temp = thisMission.objectsToActivate.Length;
-            if (temp > 0)
+            int count;
+            count = thisMission.objectsToActivate.Length;
+            if (count > 0)
             {
-                for (int i = 0; i < temp; i++)
+                for (int i = 0; i < count; i++)
                 {
                     // Null entries are skipped.
                     if (thisMission.objectsToActivate[i] != null)
@@ -356,10 +356,10 @@ public class NewMissionManager : MonoBehaviour, IManager
             MissionProgress.text = "Progress: 0 /" + maxProgress.ToString();
 
             // This runs after activation, so an object listed in both start lists ends inactive.
-            temp = thisMission.objectsToDeactivateStart.Length;
-            if (temp > 0)
+            count = thisMission.objectsToDeactivateStart.Length;
+            if (count > 0)
             {
-                for (int i = 0; i < temp; i++)
+                for (int i = 0; i < count; i++)
                 {
                     if (thisMission.objectsToDeactivateStart[i] != null)
                     {
@@ -378,11 +378,11 @@ public class NewMissionManager : MonoBehaviour, IManager
         }
         else
         {
-            int temp;
-            temp = thisMission.objectsToDeactivate.Length;
-            if (temp > 0)
+            int count;
+            count = thisMission.objectsToDeactivate.Length;
+            if (count > 0)
             {
-                for (int i = 0; i < temp; i++)
+                for (int i = 0; i < count; i++)
                 {
                     if (thisMission.objectsToDeactivate[i] != null)
                     {
@@ -392,10 +392,10 @@ public class NewMissionManager : MonoBehaviour, IManager
             }
 
             // This runs after deactivation, so an object listed in both finish lists ends active.
-            temp = thisMission.objectsToActivateFinish.Length;
-            if (temp > 0)
+            count = thisMission.objectsToActivateFinish.Length;
+            if (count > 0)
             {
-                for (int i = 0; i < temp; i++)
+                for (int i = 0; i < count; i++)
                 {
                     if (thisMission.objectsToActivateFinish[i] != null)
                     {
