@@ -12,10 +12,10 @@ public class KostilBody : MonoBehaviour {
 
 	public Vector3 curentVelosVector3 = new Vector3();
 	public Vector3 oldVelosVector3 = new Vector3();
-	public float RangeLimitChange = (0.5f);
-	public float downChange = ((float) 0.9);
+	public float RangeLimitChange = 0.5f;
+	public float downChange = 0.9f;
 
-	public float angularChange = ((float)0.1) ;
+	public float angularChange = 0.1f;
 
 	public bool isBot = true;
 	void OnEnable()
