@@ -32,7 +32,7 @@ public class TaskController : MonoBehaviour
             {
                 if (zones[j].missionKey == mission.key && zones[j].isNeedShowArrow)
                 {
-                    currentArrow = Instantiate(Managers.Game.WayPoint, zones[j].transform.position, Managers.Game.WayPoint.transform.rotation) as GameObject;
+                    currentArrow = Instantiate(Managers.Game.WayPoint, zones[j].transform.position, Managers.Game.WayPoint.transform.rotation);
                     return;
                 }
             }
