@@ -27,7 +27,7 @@ public class HookController : MonoBehaviour
         {
             if (objectAttached == null)
             {
-                objectAttached = Instantiate(objectToGrabb, hook.transform.position - 0.9f * Vector3.up, Quaternion.identity) as GameObject;
+                objectAttached = Instantiate(objectToGrabb, hook.transform.position - 0.9f * Vector3.up, Quaternion.identity);
                 objectAttached.layer = 25;
                 objectAttached.GetComponent<Collider>().isTrigger = false;
                 var cargoRigidBody = objectAttached.GetComponent<Rigidbody>();
