@@ -46,7 +46,7 @@ public class SkyScraperSpawner : MonoBehaviour {
 
 			for (int i = currentFloor; i < _count; i++)
 			{
-				temp = Instantiate (Floors[idFloor], Vector3.zero, Floors[idFloor].transform.rotation) as GameObject;
+				temp = Instantiate (Floors[idFloor], Vector3.zero, Floors[idFloor].transform.rotation);
 				temp.transform.parent = parent;
 				temp.transform.localScale = Floors[idFloor].transform.localScale;
 				temp.transform.localPosition = currentPos;
