@@ -114,7 +114,7 @@ public class SpecialMission : MonoBehaviour {
             for (int j = 0; j < keys.Length; j++)
             {
                 tasks[m].description = string.Format(descriptions[k], i + 1);
-                tasks[m].key = string.Format(keys[k], i + 1); ;
+                tasks[m].key = string.Format(keys[k], i + 1);
                 k++;
                 if (k >= keys.Length)
                     k = 0;
@@ -155,7 +155,7 @@ public class SpecialMission : MonoBehaviour {
             for (int j = 0; j < keys.Length; j++, m++)
             {
                 tasks[m].description = string.Format(descriptions[k], i + 1);
-                tasks[m].key = string.Format(keys[k], i + 1); ;
+                tasks[m].key = string.Format(keys[k], i + 1);
                 k++;
                 if (k >= keys.Length)
                     k = 0;
@@ -207,7 +207,7 @@ public class SpecialMission : MonoBehaviour {
                 }
             }
             tasks[i].description = string.Format(descriptions[j], i / countIteration + 1);
-            tasks[i].key = string.Format(keys[j], i / countIteration + 1); ;
+            tasks[i].key = string.Format(keys[j], i / countIteration + 1);
             j++;
             if (j >= keys.Length)
                 j = 0;
