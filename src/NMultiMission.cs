@@ -156,16 +156,16 @@ public class NMultiMission : MonoBehaviour {
     public Transform positionStart {
         get {
             Bases sB = currentMission.bases[0];
-            int num = 0;
+            int pointIndex = 0;
             if (sB.basePoint.startPoint.Length > sB.idPoint)
-                num = sB.idPoint;
+                pointIndex = sB.idPoint;
             if (currentMission.specialMission.mission != null && currentMission.specialMission.mission.startPosition != null)
                 return currentMission.specialMission.mission.startPosition;
             if (sB.basePoint.startPoint.Length == 0 ||
                 (sB.basePoint.startPoint.Length > 0 && sB.basePoint.startPoint[0] == null))
                 return sB.basePoint.transform;
             else
-                return currentMission.bases[0].basePoint.startPoint[num].transform;
+                return currentMission.bases[0].basePoint.startPoint[pointIndex].transform;
         }
     }
     /// <summary>
@@ -181,15 +181,15 @@ public class NMultiMission : MonoBehaviour {
                 return null;
             }
             Bases sB = currentMission.bases[1];
-            int num = 0;
+            int pointIndex = 0;
 
             if (sB.basePoint.finishPoint.Length > sB.idPoint)
-                num = sB.idPoint;
+                pointIndex = sB.idPoint;
             if (sB.basePoint.finishPoint.Length == 0 ||
                 (sB.basePoint.finishPoint.Length > 0 && sB.basePoint.finishPoint[0] == null))
                 return sB.basePoint.transform;
             else
-                return currentMission.bases[1].basePoint.finishPoint[num].transform;
+                return currentMission.bases[1].basePoint.finishPoint[pointIndex].transform;
         }
     }
     public Transform checkpoints {
