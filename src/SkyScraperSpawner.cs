@@ -36,7 +36,7 @@ public class SkyScraperSpawner : MonoBehaviour {
 		{
 			Vector3 currentPos = Floors[Floors.Length - 1].transform.localPosition;
 
-			GameObject temp;
+			GameObject floor;
 			int idFloor = 0;
 
 			if(Floors.Length > 1)
@@ -46,13 +46,13 @@ public class SkyScraperSpawner : MonoBehaviour {
 
 			for (int i = currentFloor; i < _count; i++)
 			{
-				temp = Instantiate (Floors[idFloor], Vector3.zero, Floors[idFloor].transform.rotation);
-				temp.transform.parent = parent;
-				temp.transform.localScale = Floors[idFloor].transform.localScale;
-				temp.transform.localPosition = currentPos;
-				temp.name = string.Format ("{0} {1} (Clone)", Floors[idFloor].name, i);
+				floor = Instantiate (Floors[idFloor], Vector3.zero, Floors[idFloor].transform.rotation);
+				floor.transform.parent = parent;
+				floor.transform.localScale = Floors[idFloor].transform.localScale;
+				floor.transform.localPosition = currentPos;
+				floor.name = string.Format ("{0} {1} (Clone)", Floors[idFloor].name, i);
 
-				lastFloor = temp.transform;
+				lastFloor = floor.transform;
 
 				if (idFloor < (Floors.Length - 1)) 
 				{
@@ -63,7 +63,7 @@ public class SkyScraperSpawner : MonoBehaviour {
 					idFloor = 0;
 				}
 
-				currentPos = temp.transform.localPosition;
+				currentPos = floor.transform.localPosition;
 				currentPos += floorOffsetVector * floorOffset;
 
 			}
