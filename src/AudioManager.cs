@@ -140,7 +140,7 @@ public class AudioManager : MonoBehaviour, IManager
     private AudioSource CreateNew()
     {
         // The prefab must already carry an AudioSource, since this path adds none.
-        GameObject go = (GameObject)Instantiate(vacantAudioPrefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(vacantAudioPrefab, Vector3.zero, Quaternion.identity);
         go.transform.SetParent(audioSources2D.transform);
         return go.GetComponent<AudioSource>();
     }
