@@ -9,9 +9,9 @@ public static class EnumExtensions {
         if (self.GetType () != flag.GetType ())
             throw new ArgumentException ("HasFlag : Flag is not of the type of Enum");
 
-        var j = Convert.ToUInt64 (self);
-        var k = Convert.ToUInt64 (flag);
+        var selfBits = Convert.ToUInt64 (self);
+        var flagBits = Convert.ToUInt64 (flag);
 
-        return (j & k) == k;
+        return (selfBits & flagBits) == flagBits;
     }
 }
