@@ -12,13 +12,13 @@ public class KDMScoopControl : MonoBehaviour
     public Collider ScoopeCollider;
     public float speed = 0.5f;
 
-    private Vector3 tempV;
+    private Vector3 scoopAngles;
 
     void Start ()
     {
         // The angles are cached so each frame's change builds on this vector and not on re-read
         // Euler angles.
-        tempV = Scoop.localEulerAngles;
+        scoopAngles = Scoop.localEulerAngles;
     }
 
 
@@ -26,8 +26,8 @@ public class KDMScoopControl : MonoBehaviour
     {
         if (isScoopActive)
         {
-            tempV -= Vector3.right * speed * Time.deltaTime;
-            Scoop.localEulerAngles = tempV;
+            scoopAngles -= Vector3.right * speed * Time.deltaTime;
+            Scoop.localEulerAngles = scoopAngles;
         }
 
         if (underGround && isScoopActive)
