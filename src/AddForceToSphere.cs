@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class AddForceToSphere : MonoBehaviour {
 
-	private Rigidbody r;
+	private Rigidbody body;
 
 	void Awake() {
-		r = GetComponent<Rigidbody>();
+		body = GetComponent<Rigidbody>();
 	}
 
 	void Start () {
-		r.AddForce(-Vector3.right*1000000000);
+		body.AddForce(-Vector3.right*1000000000);
 
 	}
 }
