@@ -96,9 +96,9 @@ public class PileDriverController : MonoBehaviour
         }
     }
 
-    private void OnAttachTry(Transform obj, Transform newParent)
+    private void OnAttachTry(Transform child, Transform newParent)
     {
-        obj.SetParent(newParent);
+        child.SetParent(newParent);
     }
 
     // Update is called once per frame
@@ -192,18 +192,18 @@ public class PileDriverController : MonoBehaviour
         ApllyYTransform(tubeControls, tube, posDrill, maxTubePosition, speedMovTubing, false);
     }
 
-    private void ApllyYTransform(Scrollbar control, Transform obj, float minPos, float maxPos, float speedMovement, bool deformator)
+    private void ApllyYTransform(Scrollbar control, Transform part, float minPos, float maxPos, float speedMovement, bool deformator)
     {
-        float pos = obj.localPosition.y;
+        float pos = part.localPosition.y;
 
         if (control.value == 1.0f && pos < maxPos)
         {
-            obj.transform.localPosition += new Vector3(0.0f, speedMovement * Time.deltaTime, 0.0f);
+            part.transform.localPosition += new Vector3(0.0f, speedMovement * Time.deltaTime, 0.0f);
             playHydraulicSound = true;
         }
         else if (control.value == 0.0f && pos > minPos)
         {
-            obj.transform.localPosition -= new Vector3(0.0f, speedMovement * Time.deltaTime, 0.0f);
+            part.transform.localPosition -= new Vector3(0.0f, speedMovement * Time.deltaTime, 0.0f);
             playHydraulicSound = true;
             if (deformator)
             {
@@ -224,16 +224,16 @@ public class PileDriverController : MonoBehaviour
         }
     }
 
-    private void ApplyYRotation(Scrollbar control, Transform obj, float speedRotation)
+    private void ApplyYRotation(Scrollbar control, Transform part, float speedRotation)
     {
         if (control.value == 1.0f)
         {
-            obj.transform.localEulerAngles += new Vector3(0.0f, speedRotation * Time.deltaTime, 0.0f);
+            part.transform.localEulerAngles += new Vector3(0.0f, speedRotation * Time.deltaTime, 0.0f);
             playHydraulicSound = true;
         }
         else if (control.value == 0.0f)
         {
-            obj.transform.localEulerAngles -= new Vector3(0.0f, speedRotation * Time.deltaTime, 0.0f);
+            part.transform.localEulerAngles -= new Vector3(0.0f, speedRotation * Time.deltaTime, 0.0f);
             playHydraulicSound = true;
         }
     }
@@ -251,7 +251,7 @@ public class PileDriverController : MonoBehaviour
     private void ApllyTrackOffset()
     {
         float input = CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
-        float input2 = CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
+        float turnInput = CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
 
         if (input > 0.0f || (input == 0.0f && GetComponent<Rigidbody>().velocity.magnitude > 0.03f))
         {
@@ -264,8 +264,8 @@ public class PileDriverController : MonoBehaviour
             rightTrack.mainTextureOffset -= new Vector2(0.0f, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
         }
 
-        leftTrack.mainTextureOffset -= new Vector2(0.0f, input2 * 3.0f * Time.deltaTime);
-        rightTrack.mainTextureOffset += new Vector2(0.0f, input2 * 3.0f * Time.deltaTime);
+        leftTrack.mainTextureOffset -= new Vector2(0.0f, turnInput * 3.0f * Time.deltaTime);
+        rightTrack.mainTextureOffset += new Vector2(0.0f, turnInput * 3.0f * Time.deltaTime);
     }
 
     private void FindDeformer()
