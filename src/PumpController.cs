@@ -151,9 +151,9 @@ public class PumpController : MonoBehaviour {
 		return null;
 	}
 
-	private void OnCollisionDetected(GameObject obj)
+	private void OnCollisionDetected(GameObject arm)
 	{
-		var input = FindArm(obj);
+		var input = FindArm(arm);
 
 		//forbid moving in forward positive direction
 		if (input.input.value == 1)
@@ -168,9 +168,9 @@ public class PumpController : MonoBehaviour {
 		}
 	}
 
-	private void OnCollisionFinished(GameObject obj)
+	private void OnCollisionFinished(GameObject arm)
 	{
-		var input = FindArm(obj);
+		var input = FindArm(arm);
 		input.canMoveUp = true;
 		input.canMoveDown = true;
 	}
