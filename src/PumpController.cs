@@ -185,8 +185,7 @@ public class PumpController : MonoBehaviour {
 	{
 		foreach (ArmInput input in armsInputs)
 		{
-			float currentInput = input.input.value;
-			ApllyCurving(input.arm, currentInput, input.speed, input.xRotAxis, input.yRotAxis, input.zRotAxis, input.minAngle, input.maxAngle, input);
+			ApllyCurving(input.arm, input.input.value, input.speed, input.xRotAxis, input.yRotAxis, input.zRotAxis, input.minAngle, input.maxAngle, input);
 		}
 	}
 
