@@ -151,9 +151,9 @@ public class PumpController : MonoBehaviour {
 		return null;
 	}
 
-	private void OnCollisionDetected(GameObject obj)
+	private void OnCollisionDetected(GameObject arm)
 	{
-		var input = FindArm(obj);
+		var input = FindArm(arm);
 
 		//forbid moving in forward positive direction
 		if (input.input.value == 1)
@@ -168,9 +168,9 @@ public class PumpController : MonoBehaviour {
 		}
 	}
 
-	private void OnCollisionFinished(GameObject obj)
+	private void OnCollisionFinished(GameObject arm)
 	{
-		var input = FindArm(obj);
+		var input = FindArm(arm);
 		input.canMoveUp = true;
 		input.canMoveDown = true;
 	}
@@ -185,8 +185,7 @@ public class PumpController : MonoBehaviour {
 	{
 		foreach (ArmInput input in armsInputs)
 		{
-			float currentInput = input.input.value;
-			ApllyCurving(input.arm, currentInput, input.speed, input.xRotAxis, input.yRotAxis, input.zRotAxis, input.minAngle, input.maxAngle, input);
+			ApllyCurving(input.arm, input.input.value, input.speed, input.xRotAxis, input.yRotAxis, input.zRotAxis, input.minAngle, input.maxAngle, input);
 		}
 	}
 
