@@ -191,7 +191,6 @@ public class MultiMissionManager : MonoBehaviour {
     /// shows missionIndex + 1.
     /// </summary>
     public void ChangeMissionProgress (int param) {
-        var cur = curProggess;
         currentProgress += param;
         int ps = thisMission.progressToFinish;
         if (NMultiMission.currentMission.specialMission.mission != null && thisSpecialMission != null) {
