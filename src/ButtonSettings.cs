@@ -30,7 +30,7 @@ public class ButtonSettings : MonoBehaviour
 
             buttonThis.interactable = true;
 
-        };
+        }
     
     }
 }
