@@ -275,7 +275,7 @@ public class GUIController : MonoBehaviour {
         interfaceObjects.Add (allDriveControllers, allDriveControllers.activeSelf);
 	}
 
-	private void EnableImages(bool param)
+	private void EnableImages(bool enable)
 	{
 		GameObject[] objects = interfaceObjects.Keys.ToArray();
 		foreach (GameObject obj in objects)
@@ -283,7 +283,7 @@ public class GUIController : MonoBehaviour {
 			var images = obj.GetComponentsInChildren<Image>();
 			foreach (Image image in images)
 			{
-				image.enabled = param;
+				image.enabled = enable;
 			}
 		}
 	}
