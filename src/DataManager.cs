@@ -114,9 +114,9 @@ public class DataManager : MonoBehaviour, IManager
         Save();
     }
 
-    public void SetSteeringType(string param)
+    public void SetSteeringType(string type)
     {
-        steeringType = param;
+        steeringType = type;
         Save();
     }
 

@@ -217,9 +217,9 @@ public class GUIController : MonoBehaviour {
 		losePanel.SetActive (true);
 	}
 
-	public void SetCrash(bool param)
+	public void SetCrash(bool show)
 	{
-		cargoCrash.SetActive (param);
+		cargoCrash.SetActive (show);
 	}
 	
 

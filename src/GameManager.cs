@@ -63,19 +63,19 @@ public class GameManager : MonoBehaviour, IManager
         }
     }
 
-    public void SetSteeringType(string param)
+    public void SetSteeringType(string type)
     {
-        if (param == "Accelerometer")
+        if (type == "Accelerometer")
         {
             UseAccelerometer(true);
             UseSteeringWheel(false);
         }
-        if (param == "Arrows")
+        if (type == "Arrows")
         {
             UseAccelerometer(false);
             UseSteeringWheel(false);
         }
-        if (param == "Wheel")
+        if (type == "Wheel")
         {
             UseAccelerometer(false);
             UseSteeringWheel(true);

@@ -243,9 +243,9 @@ public class MissionManager : MonoBehaviour, IManager
         ChangeMissionProgress(1);
     }
 
-    public void ChangeMissionProgress(int param)
+    public void ChangeMissionProgress(int amount)
     {
-        currentProgress += param;
+        currentProgress += amount;
 
         if (Debug.isDebugBuild)
         {

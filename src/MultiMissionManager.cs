@@ -185,32 +185,32 @@ public class MultiMissionManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Adds param to the step's progress and refreshes the label. With a special mission, ps is the
-    /// task count, and the label shows the task number when the task's progressToFinish reaches ps,
-    /// otherwise raw progress. Without one, the mission is a single step, so ps is 1 and the label
-    /// shows missionIndex + 1.
+    /// Adds amount to the step's progress and refreshes the label. With a special mission,
+    /// taskCount is the number of its tasks, and the label shows the task number when the task's
+    /// progressToFinish reaches taskCount, otherwise raw progress. Without one, the mission is a
+    /// single step, so taskCount is 1 and the label shows missionIndex + 1.
     /// </summary>
-    public void ChangeMissionProgress (int param) {
-        currentProgress += param;
-        int ps = thisMission.progressToFinish;
+    public void ChangeMissionProgress (int amount) {
+        currentProgress += amount;
+        int taskCount = thisMission.progressToFinish;
         if (NMultiMission.currentMission.specialMission.mission != null && thisSpecialMission != null) {
-            ps = thisMission.specialMission.mission.tasks.Length;
-            curProggess = thisSpecialMission.progressToFinish >= ps ? missionIndex + 1 : currentProgress;
+            taskCount = thisMission.specialMission.mission.tasks.Length;
+            curProggess = thisSpecialMission.progressToFinish >= taskCount ? missionIndex + 1 : currentProgress;
             if(Debug.isDebugBuild)
-                Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + ps + "\n" + "Progress: " + currentProgress + "/" + thisSpecialMission.progressToFinish);
+                Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + taskCount + "\n" + "Progress: " + currentProgress + "/" + thisSpecialMission.progressToFinish);
         } else {
-            ps = 1;
-            curProggess = thisMission.progressToFinish >= ps ? missionIndex + 1 : currentProgress;
+            taskCount = 1;
+            curProggess = thisMission.progressToFinish >= taskCount ? missionIndex + 1 : currentProgress;
             if (Debug.isDebugBuild)
-                Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + ps + "\n" + "Progress: " + currentProgress + "/" + thisMission.progressToFinish);
+                Debug.Log ("Current Mission: " + (missionIndex + 1) + "/" + taskCount + "\n" + "Progress: " + currentProgress + "/" + thisMission.progressToFinish);
         }
         MissionProgress.text = ("Progress: " + curProggess + "/" + thisMission.progressToFinish);
         // A step ends only when progress equals thisMission.progressToFinish exactly. With 3 tasks
         // and progressToFinish 2, two actions end task 0 and task 1 is prepared. After task 2
-        // (index ps - 1), the mission completes.
+        // (index taskCount - 1), the mission completes.
         if (currentProgress == thisMission.progressToFinish) {
             DeactivateMissionObjects ();
-            if (missionIndex == ps - 1) {
+            if (missionIndex == taskCount - 1) {
                 CompleteMission ();
             } else {
                 missionIndex++;

@@ -273,15 +273,15 @@ public class NewMissionManager : MonoBehaviour, IManager
         }
     }
 
-    public void ChangeMissionProgress(int param)
+    public void ChangeMissionProgress(int amount)
     {
         if(useNewMissionManager)
         {
-            MultiMissionManager.instance.ChangeMissionProgress(param);
+            MultiMissionManager.instance.ChangeMissionProgress(amount);
         }
         else
         {
-            currentProgress += param;
+            currentProgress += amount;
             if (Debug.isDebugBuild)
             {
                 Debug.Log("Current Mission: " + (missionIndex + 1).ToString() + "/" + thisMultiMission.multiMission.Length.ToString() + "\nProgress: " + currentProgress.ToString() + "/" + thisMission.progressToFinish.ToString());
